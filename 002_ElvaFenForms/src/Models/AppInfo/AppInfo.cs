@@ -38,7 +38,7 @@ namespace ElvaFen.Forms.Models.AppInfo
             // true.
             const string versionDefault = "0.1";
 
-            var lastLaunch = DependencyService.Get<IPreference>()?.GetString("RecentLaunchVersion") ?? versionDefault;
+            var lastLaunch = DependencyService.Get<IPreference>()?.GetString("RecentLaunchVersion", null) ?? versionDefault;
             // System.Version throws on strings like "0" or "1.2-beta", so both the stored value
             // and the version name must parse as dotted numbers.
             var version = new Version(lastLaunch);

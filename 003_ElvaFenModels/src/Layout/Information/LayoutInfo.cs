@@ -5,23 +5,6 @@ using ElvaFen.Models.PrintCapabilities;
 namespace ElvaFen.Models.Layout.Information
 {
     /// <summary>
-    /// 画像配置の種別
-    /// </summary>
-    public enum ImageDeployType
-    {
-        /// <summary>
-        /// 同じ画像で繰り返し
-        /// </summary>
-        [EnumMember(Value = "Repeat")]
-        Repeat,
-        /// <summary>
-        /// 一度だけ配置
-        /// </summary>
-        [EnumMember(Value = "Once")]
-        Once,
-    };
-
-    /// <summary>
     /// レイアウト情報
     /// </summary>
     [DataContract]
