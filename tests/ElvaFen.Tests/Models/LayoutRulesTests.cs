@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ElvaFen.Models.Common;
+using ElvaFen.Models.Layout;
 using ElvaFen.Models.Layout.Information;
 using ElvaFen.Models.Layout.Layouter;
 using ElvaFen.Models.PrintCapabilities;
@@ -80,6 +81,20 @@ namespace ElvaFen.Tests.Models
             Assert.Equal(9, ids.Count);
             Assert.Equal(new[] { "img9", "img0", "img1" }, ids.Take(3));
             Assert.Equal(0, MakeLayouter(LayoutType.Seal_Mini, PaperType.C, 0).GetPageCount());
+        }
+
+        // The preview and print read pages, blanks and each page's photos from the renderer, for fixed and shuffle layouts alike.
+        [Theory]
+        [InlineData(LayoutCategory.Nup, 3, true)]
+        [InlineData(LayoutCategory.Shuffle, 9, false)]
+        public void RendererPagesBlanksAndPageImages(LayoutCategory category, int imageCount, bool hasBlank)
+        {
+            var renderer = new PrintImageRenderer(new Settings(category).Attributes, null);
+            renderer.SetImageList(Enumerable.Range(0, imageCount).Select(n => (IBaseImage)new FakeImage(n)).ToList());
+            Assert.Equal(2, renderer.GetPageCount());
+            Assert.Equal(hasBlank, renderer.HasBlank());
+            Assert.Equal(imageCount - 1, renderer.EnumPageLayoutImages(0).Count());
+            Assert.Equal(new[] { "img" + (imageCount - 1) }, renderer.EnumPageLayoutImages(1).Select(i => i.Id));
         }
     }
 }
