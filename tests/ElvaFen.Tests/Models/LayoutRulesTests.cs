@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using ElvaFen.Models.Common;
 using ElvaFen.Models.Layout;
@@ -95,6 +96,27 @@ namespace ElvaFen.Tests.Models
             Assert.Equal(hasBlank, renderer.HasBlank());
             Assert.Equal(imageCount - 1, renderer.EnumPageLayoutImages(0).Count());
             Assert.Equal(new[] { "img" + (imageCount - 1) }, renderer.EnumPageLayoutImages(1).Select(i => i.Id));
+        }
+
+        // Shuffle scatters up to 8 photos a page, each wholly inside the page in either orientation, and a reshuffle moves them.
+        [Theory]
+        [InlineData(LayoutOrientation.Portrait)]
+        [InlineData(LayoutOrientation.Landscape)]
+        public void ShuffleLayoutStaysInsideThePageAndReshuffles(LayoutOrientation orientation)
+        {
+            var info = LayoutInfoGetterService.Instance.Get(LayoutType.Shuffle_8, PaperType.P, Borderless.False);
+            var layouter = new ShuffleLayouter(info, orientation);
+            layouter.SetImageList(Enumerable.Range(0, 20).Select(n => new FakeImage(n)).ToList());
+            Assert.Equal(3, layouter.GetPageCount());
+            Assert.Equal(4, layouter.GetPageImageCount(2));
+            var page = info.ImageRects[0].DrawRect;
+            var first = layouter.GetPageImageLayoutData(0).ToList();
+            Assert.Equal(8, first.Count);
+            Assert.All(first, d => Assert.True(page.Contains(Rectangle.Round(d.BoundRect)), d.ToString()));
+            Assert.Same(first[0], layouter.GetPageImageLayoutData(0).First());
+            layouter.ClearData();
+            var second = layouter.GetPageImageLayoutData(0).ToList();
+            Assert.NotEqual(first.Select(d => d.BoundRect), second.Select(d => d.BoundRect));
         }
     }
 }
