@@ -1,4 +1,5 @@
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
@@ -29,7 +30,7 @@ namespace ElvaFen.Droid
         {
             // The toolbar resource must be set before base.OnCreate, which inflates the AppCompat
             // layout using it.
-            ToolbarResource = ElvaFen.Droid.Resource.Layout.Toolbar;
+            ToolbarResource = ElvaFen.Droid.Resource.Layout.main_toolbar;
 
             base.OnCreate(savedInstanceState);
             Xamarin.Forms.Forms.Init(this, savedInstanceState);

@@ -312,6 +312,16 @@ namespace Android.Graphics.Drawables
         internal string Name { get; }
     }
 
+    public class BitmapDrawable : Drawable
+    {
+        public BitmapDrawable(Bitmap bitmap) : base(null)
+        {
+            Bitmap = bitmap;
+        }
+
+        public Bitmap Bitmap { get; }
+    }
+
     public class StateListDrawable : Drawable
     {
         public StateListDrawable() : base(null)

@@ -89,6 +89,10 @@ namespace Android.Views
 
         public void SetBackground(Drawable background) => Background = background;
 
+        public void SetPadding(int left, int top, int right, int bottom)
+        {
+        }
+
         public void SetBackgroundColor(Android.Graphics.Color color)
         {
         }
@@ -241,6 +245,20 @@ namespace Android.Widget
         public void SetImageDrawable(Drawable drawable) => Drawable = drawable;
 
         public void SetImageResource(int resId) => Drawable = new Drawable(ResourceTable.Name("Drawable", resId));
+
+        public ScaleType Scale { get; private set; }
+
+        public void SetScaleType(ScaleType scaleType) => Scale = scaleType;
+
+        public sealed class ScaleType : Java.Lang.Object
+        {
+            ScaleType()
+            {
+            }
+
+            public static ScaleType CenterCrop { get; } = new ScaleType();
+            public static ScaleType FitCenter { get; } = new ScaleType();
+        }
     }
 
     public class LinearLayout : ViewGroup

@@ -1,5 +1,7 @@
 using ElvaFen.Forms.Common;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElvaFen.Droid.Common.UIInfo))]
+
 namespace ElvaFen.Droid.Common
 {
     public class UIInfo : IUIInfo

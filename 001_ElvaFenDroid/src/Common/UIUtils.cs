@@ -29,7 +29,7 @@ namespace ElvaFen.Droid.Common
             return px / metrics.Density;
         }
 
-        public static int GetResouceId<T>(string resourceName) where T : class
+        public static int GetResouceId<T>(this string resourceName) where T : class
         {
             // Throws if no field with that name exists.
             return (int)typeof(T).GetField(resourceName).GetRawConstantValue();

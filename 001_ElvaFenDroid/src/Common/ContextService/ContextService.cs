@@ -1,6 +1,8 @@
 using Android.App;
 using ElvaFen.Models.Common;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElvaFen.Droid.Common.ContextService.ContextService))]
+
 namespace ElvaFen.Droid.Common.ContextService
 {
     /// <summary>

@@ -2,6 +2,8 @@ using System;
 using ElvaFen.Models.AppInfo;
 using AndroidUri = Android.Net.Uri;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElvaFen.Droid.Models.AppInfo.AppInfo))]
+
 namespace ElvaFen.Droid.Models.AppInfo
 {
     /// <summary>

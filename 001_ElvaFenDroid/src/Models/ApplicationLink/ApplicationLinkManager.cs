@@ -20,6 +20,8 @@ using ElvaFen.Forms.Models.ApplicationLink;
 using ElvaFen.Forms.Models.PrintHistory;
 using ElvaFen.Models.Log;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElvaFen.Droid.Models.ApplicationLink.ApplicationLinkManager))]
+
 namespace ElvaFen.Droid.Models.ApplicationLink
 {
     /// <summary>
@@ -141,9 +143,7 @@ namespace ElvaFen.Droid.Models.ApplicationLink
 
                 // ReadできるようにFLAGを設定する
                 shareIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
-                // SetFlags replaces the whole flag set, so it must come after nothing else is
-                // meant to survive; here it drops the read-grant flag added just above.
-                shareIntent.SetFlags(ActivityFlags.MultipleTask);
+                shareIntent.AddFlags(ActivityFlags.MultipleTask);
                 // Targets the fixed activity directly, so the launch fails if that package is not
                 // installed.
                 shareIntent.SetClassName(PackageNameCPIS, ClassNameCPIS);

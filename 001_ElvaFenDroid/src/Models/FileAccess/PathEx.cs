@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using ElvaFen.Forms.Models.FileAccess;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElvaFen.Droid.Models.FileAccess.PathEx))]
+
 namespace ElvaFen.Droid.Models.FileAccess
 {
     /// <summary>

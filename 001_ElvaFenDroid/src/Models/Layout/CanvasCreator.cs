@@ -3,6 +3,8 @@ using System.IO;
 using System.Threading;
 using ElvaFen.Models.Layout;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElvaFen.Droid.Models.Layout.CanvasCreator))]
+
 namespace ElvaFen.Droid.Models.Layout
 {
     public class CanvasCreator : ICanvasCreator

@@ -9,6 +9,8 @@ using Android.Support.V4.Content;
 using ElvaFen.Models.Common;
 using ElvaFen.Models.Permission;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElvaFen.Droid.Models.Permission.Permission))]
+
 namespace ElvaFen.Droid.Models.Permission
 {
     /// <summary>
@@ -80,13 +82,13 @@ namespace ElvaFen.Droid.Models.Permission
             if (context == null ||
                  manifestName.Count == 0)
             {
-                return Task.FromResult(PermissionStatus.Invalid);
+                return Task.FromResult(PermissionStatus.Unknown);
             }
 
             var activity = context.Current as Activity;
             if (activity == null)
             {
-                return Task.FromResult(PermissionStatus.Invalid);
+                return Task.FromResult(PermissionStatus.Unknown);
             }
 
             var status = PermissionStatus.Granted;
@@ -98,7 +100,7 @@ namespace ElvaFen.Droid.Models.Permission
                 {
                     if (ContextCompat.CheckSelfPermission(activity, item) != Android.Content.PM.Permission.Granted)
                     {
-                        status = PermissionStatus.Rejected;
+                        status = PermissionStatus.Denied;
                     }
                 }
             }
@@ -116,13 +118,13 @@ namespace ElvaFen.Droid.Models.Permission
             if (context == null ||
                 manifestName.Count == 0)
             {
-                return PermissionStatus.Invalid;
+                return PermissionStatus.Unknown;
             }
 
             var activity = context.Current as Activity;
             if (activity == null)
             {
-                return PermissionStatus.Invalid;
+                return PermissionStatus.Unknown;
             }
 
             // Only one request can be pending; a second call replaces the source and the first
@@ -145,19 +147,19 @@ namespace ElvaFen.Droid.Models.Permission
                 _completionSource == null ||
                 _completionSource.Task.Status == TaskStatus.Canceled)
             {
-                // A mismatched code still ends the pending request as Invalid, so the awaiter is
+                // A mismatched code still ends the pending request as Unknown, so the awaiter is
                 // not left hanging.
-                _completionSource?.TrySetResult((PermissionGroup.Unknown, PermissionStatus.Invalid));
+                _completionSource?.TrySetResult((PermissionGroup.Unknown, PermissionStatus.Unknown));
                 return;
             }
 
             // The group is worked out from the first entry alone, since every requested name
             // belongs to one group.
-            var permissionGroup = GetPermissionGroupForManifestName(permissions[0]);
+            var permissionGroup = permissions.Length > 0 ? GetPermissionGroupForManifestName(permissions[0]) : PermissionGroup.Unknown;
 
             // An empty result array, which Android sends when the request is interrupted, leaves
-            // Invalid.
-            var grantedResult = PermissionStatus.Invalid;
+            // Unknown.
+            var grantedResult = PermissionStatus.Unknown;
             for (int i = 0; i < grantResults.Length; i++)
             {
                 var result = grantResults[i];
@@ -167,8 +169,8 @@ namespace ElvaFen.Droid.Models.Permission
                 }
                 else
                 {
-                    // One denial marks the whole group Rejected.
-                    grantedResult = PermissionStatus.Rejected;
+                    // One denial marks the whole group Denied.
+                    grantedResult = PermissionStatus.Denied;
                     break;
                 }
             }
@@ -187,7 +189,7 @@ namespace ElvaFen.Droid.Models.Permission
             else
             {
                 // Null means no runtime permission applies, unlike an empty list, which callers
-                // treat as Invalid.
+                // treat as Unknown.
                 manifestName = null;
             }
 

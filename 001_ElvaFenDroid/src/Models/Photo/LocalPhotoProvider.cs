@@ -11,7 +11,10 @@ using Android.Provider;
 using ElvaFen.Droid.Models.FileAccess;
 using ElvaFen.Forms.Models.FileAccess;
 using ElvaFen.Forms.Models.Photo;
+using ElvaFen.Models.Common;
 using ElvaFen.Models.Log;
+
+[assembly: Xamarin.Forms.Dependency(typeof(ElvaFen.Droid.Models.Photo.LocalPhotoProvider))]
 
 namespace ElvaFen.Droid.Models.Photo
 {
@@ -46,7 +49,7 @@ namespace ElvaFen.Droid.Models.Photo
         public IEnumerable<IPhoto> Query(string targetSource, CancellationToken cancelToken)
         {
             // 写真一覧を取得
-            ObservableCollection<Photo> photos = null;
+            ObservableCollection<IPhoto> photos = null;
 
             using (CancellationSignal cancelSignal = new CancellationSignal())
             {
@@ -64,7 +67,7 @@ namespace ElvaFen.Droid.Models.Photo
                         // A cancelled or failed query yields null rather than an empty list.
                         return null;
                     }
-                    photos = new ObservableCollection<Photo>();
+                    photos = new ObservableCollection<IPhoto>();
 
                     while (cursor.MoveToNext())
                     {

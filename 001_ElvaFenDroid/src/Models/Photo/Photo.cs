@@ -82,7 +82,7 @@ namespace ElvaFen.Droid.Models.Photo
             get
             {
                 // The value stays Undefined only until the first lookup, which always replaces it
-                // with TopLeft or a value from the EXIF tag.
+                // with Normal or a value from the EXIF tag.
                 if (_orientation == ExifOrientation.Undefined)
                 {
                     GetExifInfo();
@@ -140,11 +140,11 @@ namespace ElvaFen.Droid.Models.Photo
                         // For any other kind the size stays empty, so the fallback encodes at the
                         // photo's own size.
                         var targetSize = Size.Empty;
-                        if (kind == ThumbnailKind.Micro)
+                        if (kind == ThumbnailKind.MicroKind)
                         {
                             targetSize = new Size(MaxSizeMicro, MaxSizeMicro);
                         }
-                        else if (kind == ThumbnailKind.Mini)
+                        else if (kind == ThumbnailKind.MiniKind)
                         {
                             targetSize = new Size(MaxSizeMini, MaxSizeMini);
                         }
@@ -213,7 +213,7 @@ namespace ElvaFen.Droid.Models.Photo
             // jpeg以外 or サイズ指定あり or 回転あり or 縮小が必要な場合はデータ加工
             if (MimeType == "image/jpeg" && targetSize.IsEmpty && (matrix == null || matrix.IsIdentity) && sampleSize == 1)
             {
-                stream = new FileStream(Path, FileMode.Open, FileAccess.Read);
+                stream = new FileStream(Path, FileMode.Open, System.IO.FileAccess.Read);
             }
             else
             {
@@ -238,14 +238,14 @@ namespace ElvaFen.Droid.Models.Photo
                         if (isInner)
                         {
                             postScale = ImageUtils.CalcInnerScale(
-                                (float)targetSize.Width, (float)targetSize.Height,
-                                (float)bitmap.Width, (float)bitmap.Height, swap);
+                                targetSize.Width, targetSize.Height,
+                                bitmap.Width, bitmap.Height, swap);
                         }
                         else
                         {
                             postScale = ImageUtils.CalcBoundingScale(
-                                (float)targetSize.Width, (float)targetSize.Height,
-                                (float)bitmap.Width, (float)bitmap.Height, swap);
+                                targetSize.Width, targetSize.Height,
+                                bitmap.Width, bitmap.Height, swap);
                         }
                     }
                     else
@@ -256,14 +256,14 @@ namespace ElvaFen.Droid.Models.Photo
                         if (isInner)
                         {
                             postScale = ImageUtils.CalcInnerScale(
-                                (float)Width, (float)Height,
-                                (float)bitmap.Width, (float)bitmap.Height, false);
+                                Width, Height,
+                                bitmap.Width, bitmap.Height, false);
                         }
                         else
                         {
                             postScale = ImageUtils.CalcBoundingScale(
-                                (float)Width, (float)Height,
-                                (float)bitmap.Width, (float)bitmap.Height, false);
+                                Width, Height,
+                                bitmap.Width, bitmap.Height, false);
                         }
                     }
                     // Scaling is applied before the orientation matrix, so the target sizes
@@ -317,7 +317,7 @@ namespace ElvaFen.Droid.Models.Photo
             {
                 // Default for PNG and any non-JPEG type; a JPEG with a missing or unknown tag (0)
                 // maps to Undefined below and is looked up again on the next read.
-                _orientation = ExifOrientation.TopLeft;
+                _orientation = ExifOrientation.Normal;
 
                 // JPEGのみ判定
                 if (MimeType == "image/jpeg")
@@ -337,35 +337,35 @@ namespace ElvaFen.Droid.Models.Photo
             switch (orientation)
             {
                 case ExifInterface.OrientationNormal:
-                    result = ExifOrientation.TopLeft;
+                    result = ExifOrientation.Normal;
                     break;
 
                 case ExifInterface.OrientationFlipHorizontal:
-                    result = ExifOrientation.TopRight;
+                    result = ExifOrientation.FlipHorizontal;
                     break;
 
                 case ExifInterface.OrientationRotate180:
-                    result = ExifOrientation.BottomRight;
+                    result = ExifOrientation.Rotate180;
                     break;
 
                 case ExifInterface.OrientationFlipVertical:
-                    result = ExifOrientation.BottomLeft;
+                    result = ExifOrientation.FlipVertical;
                     break;
 
                 case ExifInterface.OrientationTranspose:
-                    result = ExifOrientation.LeftTop;
+                    result = ExifOrientation.Transpose;
                     break;
 
                 case ExifInterface.OrientationRotate90:
-                    result = ExifOrientation.RightTop;
+                    result = ExifOrientation.Rotate90;
                     break;
 
                 case ExifInterface.OrientationTransverse:
-                    result = ExifOrientation.RightBottom;
+                    result = ExifOrientation.Transverse;
                     break;
 
                 case ExifInterface.OrientationRotate270:
-                    result = ExifOrientation.LeftBottom;
+                    result = ExifOrientation.Rotate270;
                     break;
             }
 
@@ -373,7 +373,7 @@ namespace ElvaFen.Droid.Models.Photo
         }
 
         /// <summary>
-        /// Builds the transform that turns stored pixels upright; TopLeft and Undefined give the
+        /// Builds the transform that turns stored pixels upright; Normal and Undefined give the
         /// identity matrix.
         /// </summary>
         private Matrix GetCorrectExifMatrix(ExifOrientation orientation)
@@ -381,28 +381,28 @@ namespace ElvaFen.Droid.Models.Photo
             var matrix = new Matrix();
             switch (orientation)
             {
-                case ExifOrientation.TopRight:
+                case ExifOrientation.FlipHorizontal:
                     matrix.PostScale(-1, 1);
                     break;
-                case ExifOrientation.BottomRight:
+                case ExifOrientation.Rotate180:
                     matrix.PostRotate(180);
                     break;
-                case ExifOrientation.BottomLeft:
+                case ExifOrientation.FlipVertical:
                     matrix.PostScale(1, -1);
                     break;
                 // EXIF transpose: rotate 270 then mirror vertically.
-                case ExifOrientation.LeftTop:
+                case ExifOrientation.Transpose:
                     matrix.PostRotate(270);
                     matrix.PostScale(1, -1);
                     break;
-                case ExifOrientation.RightTop:
+                case ExifOrientation.Rotate90:
                     matrix.PostRotate(90);
                     break;
-                case ExifOrientation.RightBottom:
+                case ExifOrientation.Transverse:
                     matrix.PostRotate(90);
                     matrix.PostScale(1, -1);
                     break;
-                case ExifOrientation.LeftBottom:
+                case ExifOrientation.Rotate270:
                     matrix.PostRotate(270);
                     break;
             }

@@ -2,6 +2,8 @@ using Android.Content;
 using ElvaFen.Models.Common;
 using ElvaFen.Models.Preference;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElvaFen.Droid.Models.Preference.Preference))]
+
 namespace ElvaFen.Droid.Models.Preference
 {
     /// <summary>

@@ -2,6 +2,8 @@ using Xamarin.Forms.Platform.Android;
 
 using ElvaFen.Forms.Views.Effects;
 
+[assembly: Xamarin.Forms.ExportEffect(typeof(ElvaFen.Droid.Views.Effects.AutomationEffect), "Automation")]
+
 namespace ElvaFen.Droid.Views.Effects
 {
     /// <summary>

@@ -14,9 +14,11 @@ using Xamarin.Forms.Platform.Android;
 using Button = Android.Widget.Button;
 
 [assembly: ResolutionGroupName(Controls.ResolutionGroupName)]
-[assembly: ExportEffect(typeof(ControlEffect), nameof(ControlEffect))]
+[assembly: ExportEffect(typeof(ControlEffect), "Control")]
 namespace ElvaFen.Droid.Views.Effects
 {
+    using Controls = global::ElvaFen.Forms.Views.Effects.Controls;
+
     /// <summary>
     /// Xamarin.Forms effect that gives buttons, images and labels state-dependent backgrounds, text
     /// colours, line limits and touch commands, all driven by attached properties read from

@@ -14,6 +14,8 @@ using Xamarin.Forms.Platform.Android;
 
 using Xamarin.Forms;
 
+[assembly: ExportRenderer(typeof(ElvaFen.Forms.Views.Controls.GridView.GridView), typeof(ElvaFen.Droid.Views.Controls.GridView.GridViewRenderer))]
+
 namespace ElvaFen.Droid.Views.Controls.GridView
 {
     /// <summary>
