@@ -2,7 +2,6 @@ using System.CodeDom.Compiler;
 using ElvaFen.Forms.Common;
 using ElvaFen.Forms.Common.ContextService;
 using ElvaFen.Forms.Common.NavigationService;
-using ElvaFen.Forms.Common.ResourcesService;
 using ElvaFen.Forms.Models.AppInfo;
 using ElvaFen.Forms.Resources.Layout;
 using ElvaFen.Forms.Views.Pages.Base;

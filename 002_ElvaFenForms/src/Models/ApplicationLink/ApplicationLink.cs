@@ -22,7 +22,7 @@ namespace ElvaFen.Forms.Models.ApplicationLink
             var isContinue = true;
 
             // check CPIS
-            if (CanOpenApplicationStatus.OpenPossible != await linkManager.CanOpenApplication(LinkApplication.CPIS))
+            if (CanOpenApplicationStatus.Can != await linkManager.CanOpenApplication(LinkApplication.CPIS))
             {
                 // The message is formatted with the app's own name inserted into the localized
                 // text.

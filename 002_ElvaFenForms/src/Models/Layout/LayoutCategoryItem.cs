@@ -419,13 +419,13 @@ namespace ElvaFen.Forms.Models.Layout
             {
                 switch (paperType)
                 {
-                    case PaperType.Postcard:
+                    case PaperType.P:
                         paperImageNames.Add("ic_home_paper_postcard.png");
                         break;
                     case PaperType.L:
                         paperImageNames.Add("ic_home_paper_l.png");
                         break;
-                    case PaperType.Card:
+                    case PaperType.C:
                         paperImageNames.Add("ic_home_paper_card.png");
                         break;
                     default:
@@ -463,10 +463,10 @@ namespace ElvaFen.Forms.Models.Layout
                     id = "ctl_home_layout_shuffle";
                     break;
                 case LayoutCategory.Seal:
-                    id = "ctl_home_layout_combination";
+                    id = "ctl_home_layout_seal";
                     break;
                 case LayoutCategory.Combination:
-                    id = "ctl_home_layout_seal";
+                    id = "ctl_home_layout_combination";
                     break;
                 default:
                     break;

@@ -8,7 +8,6 @@ using ElvaFen.Forms.Resources.Localize;
 using System.Threading.Tasks;
 using System;
 using Xamarin.Forms;
-using ElvaFen.Models.Preview;
 
 namespace ElvaFen.Forms.Models.Photo
 {

@@ -86,7 +86,7 @@ namespace ElvaFen.Forms.Models.PrintHistory
 
             // ディレクトリパス初期化
             _historyDirPath = DependencyService.Get<IPathEx>().GetDirectoryPath(DirectoryKey.PrintHistory);
-            _tmpDirPath = DependencyService.Get<IPathEx>().GetDirectoryPath(DirectoryKey.TmpHistory);
+            _tmpDirPath = DependencyService.Get<IPathEx>().GetDirectoryPath(DirectoryKey.TmpPrintHistory);
 
             PrintSettingAttributes = new Dictionary<AttributeKey, string>();
 
@@ -221,10 +221,10 @@ namespace ElvaFen.Forms.Models.PrintHistory
                 var extensions = new[] { "jpg" };
 
                 foreach (FileInfo info in FileEx.EnumFilesInfo(
-                    targetDirPath: destDirPath,
+                    dirPath: destDirPath,
                     searchOption: SearchOption.AllDirectories,
                     extensions: extensions,
-                    orderBy: OrderBy.FileNameDesc)) 
+                    sort: OrderBy.FileNameDesc) ?? Enumerable.Empty<FileInfo>()) 
                 {
                     // Cancellation surfaces as OperationCanceledException, which the catch below
                     // logs and rethrows.
@@ -335,9 +335,9 @@ namespace ElvaFen.Forms.Models.PrintHistory
             printSettingAttributes.Add(AttributeKey.Borderless, printAttributes.Borderless.ToString());
             printSettingAttributes.Add(AttributeKey.FillDots, printAttributes.FillDots.ToString());
             printSettingAttributes.Add(AttributeKey.FittingMethod, printAttributes.FittingMethod.ToString());
-            printSettingAttributes.Add(AttributeKey.MediaSizeWidth, printAttributes.LayoutOrientation.ToString());
-            printSettingAttributes.Add(AttributeKey.MediaSizeName, printAttributes.LayoutType.ToString());
-            printSettingAttributes.Add(AttributeKey.MediaType, printAttributes.PaperType.ToString());
+            printSettingAttributes.Add(AttributeKey.LayoutOrientation, printAttributes.LayoutOrientation.ToString());
+            printSettingAttributes.Add(AttributeKey.LayoutType, printAttributes.LayoutType.ToString());
+            printSettingAttributes.Add(AttributeKey.PaperType, printAttributes.PaperType.ToString());
 
             this.PrintSettingAttributes = printSettingAttributes;
             // The image stream must stay open across the remove: the copy is written from it after

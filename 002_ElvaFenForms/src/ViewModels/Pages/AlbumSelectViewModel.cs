@@ -72,7 +72,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
 
 				// The count text is rebuilt from the count each time, so bind the label to
 				// SelectedPhotosCountText and set only SelectedPhotosCount.
-				SelectedPhotosCountText = string.Format(Resources.Localize.LocalizeStrings.gl_SelectPhoto_Count,_selectedPhotosCount);
+				SelectedPhotosCountText = string.Format(Resources.Localize.LocalizeStrings.gl_SelectPhoto_Count,_selectedPhotosCount, PhotoSelectionService.MaxSelectableNum);
             }
         }
 

@@ -42,9 +42,8 @@ namespace ElvaFen.Forms.ViewModels.Pages
 			set
 			{
                 // Pages outside the range are ignored, so NextPage on the last page and PrevPage
-                // on the first do nothing. The upper bound is Count, which still lets Position
-                // reach one past the last item.
-                if(0<=value && value<= Items.Count)
+                // on the first do nothing.
+                if(0<=value && value< Items.Count)
                 {
                     // With three items, positions 2 and above set IsLastPage, and so does 0 when
                     // the list is empty.

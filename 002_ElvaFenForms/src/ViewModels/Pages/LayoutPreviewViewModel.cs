@@ -1,4 +1,5 @@
 using CarouselView.FormsPlugin.Abstractions;
+using FFImageLoading.Forms;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -14,21 +15,18 @@ using Xamarin.Forms;
 using ElvaFen.Forms.Common;
 using ElvaFen.Forms.Common.Binding;
 using ElvaFen.Forms.Common.NavigationService;
-using ElvaFen.Forms.Interface;
 using ElvaFen.Forms.Models;
 using ElvaFen.Forms.Models.ApplicationLink;
 using ElvaFen.Forms.Models.PrintHistory;
 using ElvaFen.Forms.Models.Photo;
 using ElvaFen.Forms.Resources.Automation;
 using ElvaFen.Forms.Resources.Localize;
-using ElvaFen.Forms.Models.Template;
 using ElvaFen.Forms.ViewModels.Pages.Base;
 using ElvaFen.Forms.Views.Pages;
 using ElvaFen.Models.Common;
 using ElvaFen.Models.Layout;
 using ElvaFen.Models.Log;
 using ElvaFen.Models.Preference;
-using ElvaFen.Models.Printing;
 using ElvaFen.Models.PrintCapabilities;
 using ElvaFen.Models.PrintSettings;
 
@@ -70,7 +68,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
         /// </summary>
         private readonly IReadOnlyList<string> CategoryPreferenceAttribute = new List<string>
         {
-            AttributeKey.Layout.ToString(),
+            AttributeKey.LayoutType.ToString(),
         };
 
         private bool _isOverPageForPrint;
@@ -128,8 +126,8 @@ namespace ElvaFen.Forms.ViewModels.Pages
             set
             {
                 // Out-of-range positions are silently ignored, so NextPage and PrevPage need no
-                // bounds checks of their own. The upper bound is PageCount, not PageCount - 1.
-                if (0 <= value && value <= _pageCount)
+                // bounds checks of their own.
+                if (0 <= value && value < _pageCount)
                 {
                     SetProperty(ref _currentPagePosition, value);
                     this.SetPageNumberString();
@@ -384,14 +382,14 @@ namespace ElvaFen.Forms.ViewModels.Pages
 
 
         /// <summary>
-        /// The trimming toggle is disabled for the PhotoShuffle category.
+        /// The trimming toggle is disabled for the Shuffle category.
         /// CreateSettingAttributeItems may override this from the Borderless value.
         /// </summary>
         public override void OnAppearing()
         {
             base.OnAppearing();
-            IsShuffleLayout = _settings.Category == LayoutCategory.PhotoShuffle;
-            IsEnableTrimming = _settings.Category != LayoutCategory.PhotoShuffle;
+            IsShuffleLayout = _settings.Category == LayoutCategory.Shuffle;
+            IsEnableTrimming = _settings.Category != LayoutCategory.Shuffle;
             this.CreateSettingAttributeItems();
 
             // レイアウトフォトを変更したら変更してやる
@@ -1180,7 +1178,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
             bool updatePageNumber = false;
             // Only a layout change can alter the number of pages, so only then is the position
             // reset to page 0.
-            if(_selectAttribute == AttributeKey.Layout)
+            if(_selectAttribute == AttributeKey.LayoutType)
             {
                 updatePageNumber = true;
             }
@@ -1210,10 +1208,10 @@ namespace ElvaFen.Forms.ViewModels.Pages
             // toggle but leaves the fitting method as it is.
             if(_selectAttribute == AttributeKey.Borderless)
             {
-                if (valueItem.SettingName == Borderless.Off.ToString())
+                if (valueItem.SettingName == Borderless.False.ToString())
                 {
-                    // FittingMethod.NoTrimming -> Trimming
-                    this.SetPrintSettingValue(AttributeKey.FittingMethod, FittingMethod.Trimming.ToString());
+                    // FittingMethod.Inside -> Crop
+                    this.SetPrintSettingValue(AttributeKey.FittingMethod, FittingMethod.Crop.ToString());
                     IsTrimming = true;
 
                     IsEnableTrimming = false;
@@ -1236,11 +1234,11 @@ namespace ElvaFen.Forms.ViewModels.Pages
             IsTrimming = !IsTrimming;
             if (IsTrimming)
             {
-                this.SetPrintSettingValue(AttributeKey.FittingMethod, FittingMethod.Trimming.ToString());
+                this.SetPrintSettingValue(AttributeKey.FittingMethod, FittingMethod.Crop.ToString());
             }
             else
             {
-                this.SetPrintSettingValue(AttributeKey.FittingMethod, FittingMethod.NoTrimming.ToString());
+                this.SetPrintSettingValue(AttributeKey.FittingMethod, FittingMethod.Inside.ToString());
             }
 
             this.UpdatePreview(true, false, false);
@@ -1257,7 +1255,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
             {
                 UIUtils.RemoveAll(AttributeItems);
 
-                foreach (var attributeName in _settings.GetStringValueList(AttributeKey.Attributes))
+                foreach (var attributeName in _settings.GetStringValueList(AttributeKey.LayoutCategory))
                 {
                     var attributeKey = CoreUtils.EnumParse<AttributeKey>(attributeName);
                     var values = this._settings.GetStringValueList(attributeKey);
@@ -1285,7 +1283,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
                     string automationID="";
                     switch (attributeKey)
                     {
-                        case AttributeKey.Layout:
+                        case AttributeKey.LayoutType:
                             imageName = "ic_preview_settingitem_layout_nml.png";
                             hightlightImageName = "ic_preview_settingitem_layout_dwn.png";
                             selectedImageName = "ic_preview_settingitem_layout_active.png";
@@ -1301,10 +1299,10 @@ namespace ElvaFen.Forms.ViewModels.Pages
                             automationID = AutomationID.ctl_preview_setting_paper;
                             break;
                         case AttributeKey.Borderless:
-                            // PhotoShuffle offers no border choice, and FillDots is offered only
-                            // for the Seal1 and Seal2 categories. Both skips come after the value
+                            // Shuffle offers no border choice, and FillDots is offered only
+                            // for the Seal category. Both skips come after the value
                             // has been applied.
-                            if (this._settings.Category == LayoutCategory.PhotoShuffle)
+                            if (this._settings.Category == LayoutCategory.Shuffle)
                             {
                                 continue;
                             }
@@ -1329,7 +1327,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
                             automationID = AutomationID.ctl_preview_setting_background;
                             break;
                         case AttributeKey.FillDots:
-                            if (this._settings.Category != LayoutCategory.Seal1 && this._settings.Category != LayoutCategory.Seal2)
+                            if (this._settings.Category != LayoutCategory.Seal)
                             {
                                 continue;
                             }
@@ -1343,7 +1341,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
                         // and an empty imageName keeps it out of the list.
                         case AttributeKey.FittingMethod:
                             var fittingMethod = this._settings.GetValue<FittingMethod>(AttributeKey.FittingMethod);
-                            IsTrimming = fittingMethod == FittingMethod.Trimming;
+                            IsTrimming = fittingMethod == FittingMethod.Crop;
                             break;
                         default:
                             break;
@@ -1370,9 +1368,9 @@ namespace ElvaFen.Forms.ViewModels.Pages
 
             var borderless = this._settings.GetValue<Borderless>(AttributeKey.Borderless);
             // Undefined leaves IsEnableTrimming as OnAppearing set it from the category.
-            if(borderless != Borderless.Undefined)
+            if(borderless != Borderless.None)
             {
-                IsEnableTrimming = borderless == Borderless.On;
+                IsEnableTrimming = borderless == Borderless.True;
             }
         }
 
@@ -1383,7 +1381,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
         {
             switch (this._selectAttribute)
             {
-                case AttributeKey.Layout:
+                case AttributeKey.LayoutType:
                     this.CreateLayoutTypeValueItems();
                     break;
                 case AttributeKey.PaperType:
@@ -1412,8 +1410,8 @@ namespace ElvaFen.Forms.ViewModels.Pages
         {
             UIUtils.RemoveAll(ValueItems);
 
-            var values = this._settings.GetStringValueList(AttributeKey.Layout);
-            var currentValue = this._settings.GetValue<LayoutType>(AttributeKey.Layout);
+            var values = this._settings.GetStringValueList(AttributeKey.LayoutType);
+            var currentValue = this._settings.GetValue<LayoutType>(AttributeKey.LayoutType);
 
             foreach (var value in values)
             {
@@ -1426,55 +1424,55 @@ namespace ElvaFen.Forms.ViewModels.Pages
                 string automationID = "";
                 switch (layoutType)
                 {
-                    case LayoutType.TwoUp:
+                    case LayoutType.Nup_2:
                         imageName = "ic_preview_setting_layout_2up_nml.png";
                         hightlightImageName = "ic_preview_setting_layout_2up_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Layout_Nup_2up;
                         automationID = AutomationID.ctl_preview_setting_lauout_nup_2;
                         break;
-                    case LayoutType.FourUp:
+                    case LayoutType.Nup_4:
                         imageName = "ic_preview_setting_layout_4up_nml.png";
                         hightlightImageName = "ic_preview_setting_layout_4up_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Layout_Nup_4up;
                         automationID = AutomationID.ctl_preview_setting_lauout_nup_4;
                         break;
-                    case LayoutType.EightUp:
+                    case LayoutType.Nup_8:
                         imageName = "ic_preview_setting_layout_8up_nml.png";
                         hightlightImageName = "ic_preview_setting_layout_8up_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Layout_Nup_8up;
                         automationID = AutomationID.ctl_preview_setting_lauout_nup_8;
                         break;
-                    case LayoutType.Shuffle8:
+                    case LayoutType.Shuffle_8:
                         imageName = "ic_preview_setting_layout_shuffle8_nml.png";
                         hightlightImageName = "ic_preview_setting_layout_shuffle8_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Layout_Shuffle_8;
                         automationID = AutomationID.ctl_preview_setting_layout_shuffle_8;
                         break;
-                    case LayoutType.Shuffle20:
+                    case LayoutType.Shuffle_20:
                         imageName = "ic_preview_setting_layout_shuffle20_nml.png";
                         hightlightImageName = "ic_preview_setting_layout_shuffle20_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Layout_Shuffle_20;
                         automationID = AutomationID.ctl_preview_setting_layout_shuffle_20;
                         break;
-                    case LayoutType.Combination4x3:
+                    case LayoutType.Combination_4x3:
                         imageName = "ic_preview_setting_layout_combi4x3_nml.png";
                         hightlightImageName = "ic_preview_setting_layout_combi4x3_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Layout_Combination_4x3;
                         automationID = AutomationID.ctl_preview_setting_lauout_combi_4x3;
                         break;
-                    case LayoutType.Combination4x4:
+                    case LayoutType.Combination_4x4:
                         imageName = "ic_preview_setting_layout_combi4x4_nml.png";
                         hightlightImageName = "ic_preview_setting_layout_combi4x4_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Layout_Combination_4x4;
                         automationID = AutomationID.ctl_preview_setting_layout_combi_4x4;
                         break;
-                    case LayoutType.Seal32x32:
+                    case LayoutType.Seal_Square:
                         imageName = "ic_preview_setting_layout_sealsquare_nml.png";
                         hightlightImageName = "ic_preview_setting_layout_sealsquare_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Layout_Seal_Square;
                         automationID = AutomationID.ctl_preview_setting_lauout_seal_square;
                         break;
-                    case LayoutType.Seal25x40:
+                    case LayoutType.Seal_Mini:
                         imageName = "ic_preview_setting_layout_sealmini_nml.png";
                         hightlightImageName = "ic_preview_setting_layout_sealmini_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Layout_Seal_Petit;
@@ -1519,7 +1517,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
 
                 switch (paperType)
                 {
-                    case PaperType.Postcard:
+                    case PaperType.P:
                         imageName = "ic_preview_setting_papersize_postcard_nml.png";
                         hightlightImageName = "ic_preview_setting_papersize_postcard_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Paper_P;
@@ -1531,7 +1529,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
                         settingTitle = LocalizeStrings.gl_Setting_Paper_L;
                         automationID = AutomationID.ctl_preview_setting_paper_l;
                         break;
-                    case PaperType.Card:
+                    case PaperType.C:
                         imageName = "ic_preview_setting_papersize_card_nml.png";
                         hightlightImageName = "ic_preview_setting_papersize_card_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Paper_C;
@@ -1576,13 +1574,13 @@ namespace ElvaFen.Forms.ViewModels.Pages
 
                 switch (borderless)
                 {
-                    case Borderless.On:
+                    case Borderless.True:
                         imageName = "ic_preview_setting_border_true_nml.png";
                         hightlightImageName = "ic_preview_setting_border_true_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Border_On;
                         automationID = AutomationID.ctl_preview_setting_border_on;
                         break;
-                    case Borderless.Off:
+                    case Borderless.False:
                         imageName = "ic_preview_setting_border_false_nml.png";
                         hightlightImageName = "ic_preview_setting_border_false_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Border_Off;
@@ -1731,13 +1729,13 @@ namespace ElvaFen.Forms.ViewModels.Pages
 
                 switch (fillDots)
                 {
-                    case FillDots.On:
+                    case FillDots.True:
                         imageName = "ic_preview_setting_dots_true_nml.png";
                         hightlightImageName = "ic_preview_setting_dots_true_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Dot_On;
                         automationID = AutomationID.ctl_preview_setting_dot_on;
                         break;
-                    case FillDots.Off:
+                    case FillDots.False:
                         imageName = "ic_preview_setting_dots_false_nml.png";
                         hightlightImageName = "ic_preview_setting_dots_false_dwn.png";
                         settingTitle = LocalizeStrings.gl_Setting_Dot_Off;
@@ -1792,8 +1790,8 @@ namespace ElvaFen.Forms.ViewModels.Pages
         /// <param name="value"></param>
         private void SetPreferenceValue(AttributeKey key, string value)
         {
-            // The Attributes list describes which settings exist and is never persisted.
-            if (key != AttributeKey.Attributes)
+            // The LayoutCategory list describes which settings exist and is never persisted.
+            if (key != AttributeKey.LayoutCategory)
             {
                 string attributeKeyString = this.GetPreferenceKey(key);
                 var preference = DependencyService.Get<IPreference>();
@@ -1823,5 +1821,109 @@ namespace ElvaFen.Forms.ViewModels.Pages
         }
 
         #endregion Utility
+    }
+
+    /// <summary>
+    /// Preview item whose shadow size follows the loaded image, so the shadow is drawn only around
+    /// the visible picture.
+    /// </summary>
+    public class LayoutPreviewItem : BindableBase
+    {
+		public ImageSource PreviewSource { get; set; }
+        private double _shadowWidth;
+        public double ShadowWidth { get => _shadowWidth; set => SetProperty(ref _shadowWidth, value); }
+        private double _shadowHeight;
+        public double ShadowHeight { get => _shadowHeight; set => SetProperty(ref _shadowHeight, value); }
+        DelegateCommand<CachedImageEvents.SuccessEventArgs> _loadSuccess;
+        public DelegateCommand<CachedImageEvents.SuccessEventArgs> LoadSuccess
+        {
+            get
+            {
+                // A new command is built on every get, so bindings that read the property twice
+                // receive different instances.
+                _loadSuccess = new DelegateCommand<CachedImageEvents.SuccessEventArgs>((result) => LoadSuccessCommand(result));
+                return _loadSuccess;
+            }
+        }
+        private void LoadSuccessCommand(CachedImageEvents.SuccessEventArgs result)
+        {
+            // On iOS the shadow size is never recalculated here and keeps whatever value it
+            // already has.
+            if (Device.RuntimePlatform == "iOS") return;
+            // A zero or negative image size clears the shadow instead of dividing by zero in the
+            // aspect ratio below.
+            if (result.ImageInformation.CurrentHeight <= 0 || result.ImageInformation.CurrentWidth <= 0)
+            {
+                ShadowWidth = 0;
+                ShadowHeight = 0;
+                return;
+            }
+            double height = result.ImageInformation.CurrentHeight;
+            double width = result.ImageInformation.CurrentWidth;
+            //保存部分を拡張するピクセル数
+            int expand = 25;
+            var contentAreaHeight = LayoutPreviewViewModel.PreviewImageHeight;
+            var contentAreaWidth = LayoutPreviewViewModel.PreviewImageWidth;
+            //元のアスペクト比を求める
+            double aspectRate = height / width;
+            int pixelFix = 1;
+            // The comparison truncates both sides, so a width of 300.7 against an area of 300
+            // still counts as filling the width.
+            if ((int)contentAreaWidth == (int)width)
+            {
+                double ratio = height / width;
+                // Height and width are both positive past the guard above, so the else branches
+                // are never taken.
+                if (0 < aspectRate)
+                {
+                    // Width fills the area, so only the height is adjusted. Example: height 400,
+                    // width 300, ratio 1.333, Floor(25*1.333)=33, giving 400+(25-33)-1=391.
+                    var restHeight = System.Math.Floor(expand * ratio);
+                    height = height + (expand - restHeight) - pixelFix;
+                }
+                else
+                {
+                    var restHeight = System.Math.Ceiling(expand * ratio);
+                    height = height - (expand - restHeight) - pixelFix;
+                }
+            }
+            else
+            {
+                double ratio = width / height;
+                if (0 < aspectRate)
+                {
+                    // Height fills the area, so only the width is adjusted. Example: height 300,
+                    // width 400, ratio 1.333, Ceiling(25*1.333)=34, giving 400-(34-25)-1=390.
+                    var restWidth = System.Math.Ceiling(expand * ratio);
+                    width = width - (restWidth - expand) - pixelFix;
+                }
+                else
+                {
+                    var restWidth = System.Math.Floor(expand * ratio);
+                    width = width + (expand - restWidth) - pixelFix;
+                }
+            }
+            ShadowHeight = height;
+            ShadowWidth = width;
+        }
+    }
+
+    public class PrintSettingItem : BindableBase
+    {
+        private string _settingName;
+        private string _settingTitle;
+        private string _imageName;
+        private string _highlightImageName;
+        private string _selectedImageName;
+        private bool _isSelect;
+        private string _automationId;
+
+        public string SettingName { get => _settingName; set => SetProperty(ref _settingName, value); }
+        public string SettingTitle { get => _settingTitle; set => SetProperty(ref _settingTitle, value); }
+        public string ImageName { get => _imageName; set => SetProperty(ref _imageName, value); }
+        public string HighlightImageName { get => _highlightImageName; set => SetProperty(ref _highlightImageName, value); }
+        public string SelectedImageName { get => _selectedImageName; set => SetProperty(ref _selectedImageName, value); }
+        public bool IsSelect { get => _isSelect; set => SetProperty(ref _isSelect, value); }
+        public string AutomationId { get => _automationId; set => SetProperty(ref _automationId, value); }
     }
 }

@@ -62,7 +62,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
             set
             {
                 SetProperty(ref _selectedPhotosCount, value, SelectedPhotosCountPropertyName);
-                SelectedPhotosCountText = string.Format(LocalizeStrings.gl_SelectPhoto_Count, _selectedPhotosCount);
+                SelectedPhotosCountText = string.Format(LocalizeStrings.gl_SelectPhoto_Count, _selectedPhotosCount, PhotoSelectionService.MaxSelectableNum);
             }
         }
         public string SelectedPhotosCountText { get => _selectedPhotosCountText; set => SetProperty(ref _selectedPhotosCountText, value, SelectedPhotosCountTextPropertyName); }

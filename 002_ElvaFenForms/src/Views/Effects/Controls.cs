@@ -14,6 +14,10 @@ namespace ElvaFen.Forms.Views.Effects
 	/// </summary>
 	public static class Controls
 	{
+    /// <summary>
+    /// The effect group of the platform effects this app exports ("SPL.Control", "SPL.Automation").
+    /// </summary>
+    public const string ResolutionGroupName = "SPL";
 
     // 新イベントピン
     public static readonly BindableProperty TouchDownCommandProperty = BindableProperty.CreateAttached(

@@ -1,4 +1,6 @@
 using ElvaFen.Forms.ViewModels.Pages;
+using ElvaFen.Models.Log;
+using FFImageLoading.Forms;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -24,6 +26,24 @@ namespace ElvaFen.Forms.Views.Pages
             var itemRect = (sender as View).Bounds;
             var bounds = Bounds;
             (ViewModel as LayoutPreviewViewModel)?.OnPreviewSizeChange(itemRect, bounds);
+        }
+    }
+
+    public class LayoutPreviewImageCacheKeyFactory : ICacheKeyFactory
+    {
+        public string GetKey(ImageSource imageSource, object bindingContext)
+        {
+            if (imageSource == null) {
+                // A null source yields a null key instead of an exception.
+                return null;
+            }
+            if (imageSource is LayoutStreamImageSource streamImageSource) {
+                DebugLog.Info(this, $"[KEY]" + streamImageSource.Key);
+                return streamImageSource.Key;
+            }
+            // Any ImageSource other than null or LayoutStreamImageSource throws, so this factory
+            // only fits images whose source is a layout stream.
+            throw new NotImplementedException("imageSource Not Supported.");
         }
     }
 }

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ElvaFen.Models.ModelEnum;
 namespace ElvaFen.Forms.Views.Pages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -1,6 +1,5 @@
 using ElvaFen.Forms.Common;
 using ElvaFen.Forms.Common.Binding;
-using ElvaFen.Forms.Common.Logs;
 using ElvaFen.Forms.Common.NavigationService;
 using ElvaFen.Forms.Models.NavigationItem;
 using ElvaFen.Models.Log;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ElvaFen.Forms.Common.Binding;
-using ElvaFen.Forms.Common.Logs;
 using ElvaFen.Forms.Common.NavigationService;
 using ElvaFen.Forms.Models.CellItem;
 using ElvaFen.Forms.Resources.Localize;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using ElvaFen.Forms.Common;
 using ElvaFen.Forms.Common.Binding;
-using ElvaFen.Forms.Common.Logs;
 using ElvaFen.Forms.Common.NavigationService;
 using ElvaFen.Forms.Models.ApplicationLink;
 using ElvaFen.Forms.Models.FileAccess;
@@ -428,15 +427,15 @@ namespace ElvaFen.Forms.ViewModels.Pages.Information
                         ret = LocalizeStrings.gl_Confirm_Reprint_Paper_L;
                         break;
                     case PaperType.C:
-                        // Invitation layouts on C paper get their own wording; any invitation
+                        // Seal layouts on C paper get their own wording; any seal
                         // layout other than square or petit seal leaves the result null.
-                        if (attributes.LayoutType.ToLayoutCategory() == LayoutCategory.Invitation)
+                        if (attributes.LayoutType.ToLayoutCategory() == LayoutCategory.Seal)
                         {
-                            if (attributes.LayoutType == LayoutType.Invite_Square)
+                            if (attributes.LayoutType == LayoutType.Seal_Square)
                             {
                                 ret = LocalizeStrings.gl_Confirm_Reprint_Paper_C_Square;
                             }
-                            else if (attributes.LayoutType == LayoutType.Invite_PetitSeal)
+                            else if (attributes.LayoutType == LayoutType.Seal_Mini)
                             {
                                 ret = LocalizeStrings.gl_Confirm_Reprint_Paper_C_Petit_Seal;
                             }

@@ -7,7 +7,6 @@ using ElvaFen.Forms.ViewModels;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using ElvaFen.Forms.Models.NavigationItem;
 using static ElvaFen.Forms.Models.NavigationItem.BarButtonItem;
-using ElvaFen.Forms.Common.Utils;
 using Xamarin.Forms.PlatformConfiguration;
 using ElvaFen.Models.Log;
 using CarouselView.FormsPlugin.Abstractions;

@@ -2,7 +2,6 @@
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ElvaFen.Forms.Common.Utils;
 using ElvaFen.Forms.Resources.Localize;
 using ElvaFen.Forms.Views.Pages.Base;
 using ElvaFen.Forms.Common.NavigationService;
