@@ -30,6 +30,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Application = Android.App.Application;
 using Button = Xamarin.Forms.Button;
+using Device = Android.StandIn.Device;
+using View = Android.Views.View;
 
 namespace ElvaFen.AndroidHost
 {
