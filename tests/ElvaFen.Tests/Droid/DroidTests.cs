@@ -56,7 +56,16 @@ namespace ElvaFen.Tests.Droid
         }
 
         [Fact]
-        public void Render_SinglePreviewWithoutPhotos_IsJpegOfPaperProportions()
+        public void Eula_Disagree_FinishesTheActivity()
+        {
+            var app = Launcher.Launch(NewDevice());
+            var disagree = ((EulaViewModel)app.CurrentPage.BindingContext).ToFinish;
+            app.Run(() => disagree.Execute(null));
+            Assert.True(app.IsFinishing);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Render_SinglePreviewWithoutPhotos_IsJpegOfPaperProportions()
         {
             var app = LaunchHome(NewDevice());
             var single = ((HomeViewModel)app.CurrentPage.BindingContext).LayoutCategoryItems.First(i => i.Settings.Category == LayoutCategory.Single);
@@ -64,7 +73,7 @@ namespace ElvaFen.Tests.Droid
             var preview = (LayoutPreviewViewModel)app.CurrentPage.BindingContext;
 
             var source = (StreamImageSource)preview.LayoutPreviewItemList[0].PreviewSource;
-            using (var stream = source.Stream(CancellationToken.None).GetAwaiter().GetResult())
+            using (var stream = await source.Stream(CancellationToken.None))
             using (var codec = SKCodec.Create(stream))
             using (var bitmap = SKBitmap.Decode(codec))
             {
