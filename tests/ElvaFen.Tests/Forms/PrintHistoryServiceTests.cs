@@ -41,6 +41,7 @@ namespace ElvaFen.Tests.Forms
 
             service.RemoveOld(2);
             Assert.Empty(service.EnumHistoryImages());
+            Directory.Delete(FormsTestPlatform.Root, true);
         }
     }
 }
