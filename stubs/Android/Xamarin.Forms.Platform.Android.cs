@@ -51,6 +51,17 @@ namespace Xamarin.Forms
             Device.SetIdiom(activity.Resources.Configuration.SmallestScreenWidthDp >= 600 ? TargetIdiom.Tablet : TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
+            // As in a new process, the app's [assembly: Dependency] classes are what DependencyService.Get answers.
+            var register = typeof(DependencyService).GetMethods().Single(m => m.Name == nameof(DependencyService.Register) && m.GetGenericArguments().Length == 2);
+            var implementors = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributesData())
+                .Where(d => d.AttributeType == typeof(DependencyAttribute)).Select(d => (Type)d.ConstructorArguments[0].Value);
+            foreach (var implementor in implementors)
+            {
+                foreach (var service in implementor.GetInterfaces())
+                {
+                    register.MakeGenericMethod(service, implementor).Invoke(null, null);
+                }
+            }
 
             MessagingCenter.Unsubscribe<Page, AlertArguments>(AlertSubscriber, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(AlertSubscriber, Page.ActionSheetSignalName);

@@ -17,6 +17,9 @@ using SkiaSharp;
 using Xamarin.Forms;
 using Xunit;
 
+// The launched app and the Forms tests share Xamarin.Forms' process-wide state (Device, DependencyService).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ElvaFen.Tests.Droid
 {
     [CollectionDefinition("Device", DisableParallelization = true)]
