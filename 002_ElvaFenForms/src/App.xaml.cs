@@ -65,6 +65,7 @@ namespace ElvaFen.Forms
                 var viewModel = new HomeViewModel();
                 page = new HomePage { ViewModel = viewModel };
             }
+            ((BasePage)page).ViewModel.NavigationState = NavigationState.PageNone;
 
             if (Device.RuntimePlatform == Device.iOS)
                 MainPage = new BaseNavigationPage(page);

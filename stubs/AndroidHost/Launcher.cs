@@ -125,7 +125,7 @@ namespace ElvaFen.AndroidHost
                     .Where(t => !string.IsNullOrEmpty(t));
                 text.AppendLine("Toolbar: " + string.Join(" ", items));
             }
-            foreach (var element in page.Descendants().OfType<VisualElement>().Where(e => e.IsVisible))
+            foreach (var element in page.Descendants().OfType<VisualElement>().Where(Shown))
             {
                 if (element is Label label && !string.IsNullOrEmpty(label.Text ?? label.FormattedText?.ToString()))
                 {
@@ -150,6 +150,9 @@ namespace ElvaFen.AndroidHost
             }
             return text.ToString();
         }
+
+        /// <summary>Shown unless it or a parent in the page is hidden.</summary>
+        static bool Shown(Element element) => element is Page || (((VisualElement)element).IsVisible && Shown(element.Parent));
 
         static IEnumerable<View> Views(View view) =>
             new[] { view }.Concat(view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Views(group.GetChildAt(i))) : Enumerable.Empty<View>());

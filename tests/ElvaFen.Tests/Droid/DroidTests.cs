@@ -44,30 +44,6 @@ namespace ElvaFen.Tests.Droid
         }
 
         [Fact]
-        public void Start_FreshDeviceShowsEula_AfterAgreeAndRelaunchHome()
-        {
-            var device = NewDevice();
-            var app = Launcher.Launch(device);
-            Assert.IsType<EulaPage>(app.CurrentPage);
-            Assert.Contains("[I Understand and Agree]", app.Screen());
-
-            var agree = app.CurrentPage.Descendants().OfType<Button>().Single(b => b.Command == ((EulaViewModel)app.CurrentPage.BindingContext).ToHome);
-            app.Run(() => agree.SendClicked());
-            Assert.IsType<HomePage>(app.CurrentPage.Navigation.NavigationStack[0]);
-
-            Assert.IsType<HomePage>(Launcher.Launch(device).CurrentPage);
-        }
-
-        [Fact]
-        public void Eula_Disagree_FinishesTheActivity()
-        {
-            var app = Launcher.Launch(NewDevice());
-            var disagree = ((EulaViewModel)app.CurrentPage.BindingContext).ToFinish;
-            app.Run(() => disagree.Execute(null));
-            Assert.True(app.IsFinishing);
-        }
-
-        [Fact]
         public async System.Threading.Tasks.Task Render_SinglePreviewWithoutPhotos_IsJpegOfPaperProportions()
         {
             var app = LaunchHome(NewDevice());

@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using ElvaFen.Forms.Common;
 using ElvaFen.Forms.Models.FileAccess;
+using ElvaFen.Forms.Models.PrintHistory;
 using ElvaFen.Models.Common;
 using ElvaFen.Models.Permission;
 using ElvaFen.Models.Preference;
@@ -34,6 +35,8 @@ namespace ElvaFen.Tests.Forms
             DependencyService.RegisterSingleton<IContextService>(new Services());
             DependencyService.RegisterSingleton<IUIInfo>(new Services());
             DependencyService.RegisterSingleton<IPathEx>(new Services());
+            // The history service keeps the folders of the first IPathEx it met (a launched app's device).
+            typeof(PrintHistoryService).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         class Services : ISystemResourcesProvider, IPreference, IPermissions, IContextService, IUIInfo, IPathEx
