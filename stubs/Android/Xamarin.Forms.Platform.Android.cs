@@ -428,6 +428,12 @@ namespace Xamarin.Forms.Platform.Android
             hidden?.SendDisappearing();
             page.Layout(new Rectangle(0, 0, 360, 584));
             page.SendAppearing();
+            // As Xamarin's navigation page renderer does, the toolbar is hidden for a page without a navigation bar.
+            var toolbar = ((global::Android.App.Activity)_context).FindViewById<AView>(global::Android.Content.Res.ResourceTable.Id("Id", "toolbar"));
+            if (toolbar != null)
+            {
+                toolbar.Visibility = NavigationPage.GetHasNavigationBar((page as NavigationPage)?.CurrentPage ?? page) ? global::Android.Views.ViewStates.Visible : global::Android.Views.ViewStates.Gone;
+            }
         }
 
         void Attach(Element element)
@@ -485,7 +491,9 @@ namespace Xamarin.Forms.Platform.Android
         {
             var navigation = (NavigationPage)sender;
             var stack = navigation.Navigation.NavigationStack;
-            Show(e.Page, stack.Count > 1 ? stack[stack.Count - 2] : null);
+            var hidden = stack.Count > 1 ? stack[stack.Count - 2] : null;
+            // As on Android, the pushed page is shown after the code that pushed it (e.g. a page's appearing) has returned.
+            MainThread.Instance.Post(() => Show(e.Page, hidden));
         }
 
         void OnPopped(object sender, NavigationEventArgs e)

@@ -105,7 +105,7 @@ namespace ElvaFen.AndroidHost
         public void Tap(string toolbarButtonId)
         {
             var button = Activity.FindViewById<Android.Widget.Button>(ResourceTable.Id("Id", toolbarButtonId));
-            if (button?.Visibility != ViewStates.Visible)
+            if (button?.Visibility != ViewStates.Visible || Activity.FindViewById<View>(ResourceTable.Id("Id", "toolbar")).Visibility != ViewStates.Visible)
             {
                 throw new InvalidOperationException(toolbarButtonId + " is not on screen.");
             }
@@ -118,7 +118,7 @@ namespace ElvaFen.AndroidHost
             var page = CurrentPage;
             text.AppendLine($"Page: {page.GetType().Name} \"{page.Title}\"");
             var toolbar = Activity.FindViewById<ViewGroup>(ResourceTable.Id("Id", "toolbar"));
-            if (toolbar != null)
+            if (toolbar?.Visibility == ViewStates.Visible)
             {
                 var items = Views(toolbar).Where(v => v.Visibility == ViewStates.Visible && v is TextView)
                     .Select(v => v is Android.Widget.Button b ? $"[{b.Text ?? b.ContentDescription ?? ResourceTable.Name("Id", b.Id)}]" : ((TextView)v).Text)

@@ -144,6 +144,7 @@ namespace ElvaFen.Tests.Jobs
             var app = Launch(NewDevice());
             Tap(app, "I Understand and Agree");
             Assert.IsType<AppDescriptionPage>(app.CurrentPage);
+            Assert.DoesNotContain("Toolbar:", app.Screen());
             app.Back();
             Assert.IsType<AppDescriptionPage>(app.CurrentPage);
 
@@ -212,7 +213,7 @@ namespace ElvaFen.Tests.Jobs
             {
                 TapRow(app, row.Key);
                 Assert.IsType(row.Value, app.CurrentPage);
-                app.Tap("ctl_navigation_back");
+                app.Back();
                 Assert.IsType<InfomationMenuPage>(app.CurrentPage);
             }
         }
