@@ -11,6 +11,7 @@ using ElvaFen.Forms.Models.CellItem;
 using ElvaFen.Forms.Models.Photo;
 using ElvaFen.Forms.Models.Layout;
 using ElvaFen.Forms.Models.PrintHistory;
+using ElvaFen.Forms.Resources.Localize;
 using ElvaFen.Forms.ViewModels.Pages;
 using ElvaFen.Forms.ViewModels.Pages.Information;
 using ElvaFen.Forms.Views.Controls.GridView;
@@ -93,16 +94,16 @@ namespace ElvaFen.Tests.Jobs
             foreach (var shade in shades)
             {
                 using (var bitmap = new SKBitmap(600, 400))
-                using (var data = SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Jpeg, 90))
                 {
                     bitmap.Erase(new SKColor(shade, shade, shade));
+                    using (var data = SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Jpeg, 90))
                     File.WriteAllBytes(Path.Combine(app.Device.StorageDir, $"photo-{shade}.jpg"), data.ToArray());
                 }
             }
-            var photos = DependencyService.Get<ILocalPhotoProvider>().Query(null, CancellationToken.None).Where(p => shades.Any(s => p.Path.EndsWith($"-{s}.jpg")));
+            var photos = DependencyService.Get<ILocalPhotoProvider>().Query(null, CancellationToken.None).ToList();
             var settings = new PrintSettings(category);
             var renderer = new PrintImageRenderer(settings.Attributes, DependencyService.Get<ICanvasCreator>());
-            renderer.SetImageList(photos.OrderBy(p => p.Path).ToList());
+            renderer.SetImageList(shades.Select(shade => photos.Single(p => p.Path.EndsWith($"-{shade}.jpg"))).ToList());
             PrintHistoryService.Instance.PrintSettingAttributes = settings.Attributes;
             for (var page = 0; page < renderer.GetPageCount(); page++)
             {
@@ -114,6 +115,22 @@ namespace ElvaFen.Tests.Jobs
                 }
                 Thread.Sleep(20);   // history entries are named by the time, to the hundredth of a second
             }
+        }
+
+        /// <summary>The grey of the printed page's middle, which is its photo's.</summary>
+        static int Shade(HistoryImage page)
+        {
+            using (var bitmap = SKBitmap.Decode(page.Path))
+            {
+                return bitmap.GetPixel(bitmap.Width / 2, bitmap.Height / 2).Red / 40 * 40;
+            }
+        }
+
+        static void InstallPrintingApp(Launcher app)
+        {
+            var link = typeof(ElvaFen.Droid.Models.ApplicationLink.ApplicationLinkManager);
+            string Constant(string name) => (string)link.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetRawConstantValue();
+            app.Device.Install(Constant("PackageNameCPIS"), new Uri(Constant("URLSchemeCPISPhotos")).Scheme);
         }
 
         static bool BackShown(Launcher app) => app.Screen().Contains("[ctl_navigation_back]");
@@ -267,6 +284,47 @@ namespace ElvaFen.Tests.Jobs
             TapRow(app, "Print History");
             Assert.Contains("No Print History", app.Screen());
             Assert.Equal(2, app.Device.Alerts.Count);
+        }
+
+        [Fact]
+        public void PrintHistory_NewestFirst_ATapPreviews_CloseAndBackCloseThePreview_ReprintHintsChecksMovesAndSends()
+        {
+            var app = Home();
+            Print(app, LayoutCategory.Single, 40, 120, 200);
+            Menu(app, "Print History");
+            var history = (PrintHistoryViewModel)app.CurrentPage.BindingContext;
+            Assert.Equal(new[] { 200, 120, 40 }, history.HistoryImages.Select(Shade));
+
+            var grid = OnScreen<GridView>(app).Single();
+            var preview = app.CurrentPage.FindByName<PreviewView>("HistoryPreviewView");
+            void Open(int cell) => app.Run(() => grid.InvokeItemSelectedEvent(grid, history.HistoryImages.ElementAt(cell), cell));
+            Open(2);
+            Assert.True(preview.IsVisible);
+            Assert.Contains("[Preview/Reprint]", app.Screen());
+            Tap(app, "Close");
+            Assert.False(preview.IsVisible);
+            Open(2);
+            app.Back();
+            Assert.IsType<PrintHistoryPage>(app.CurrentPage);
+            Assert.False(preview.IsVisible);
+
+            Open(2);
+            app.Device.Answers.Enqueue("OK");
+            app.Device.Answers.Enqueue("No");
+            Tap(app, "Preview/Reprint");
+            Assert.Contains("Set the printer to feed a 100 x 148mm card continuously.", app.Device.Alerts[0].Message);
+            Assert.Equal(string.Format(LocalizeStrings.ms_Install_App_CPIS, LocalizeStrings.gl_App_Name), app.Device.Alerts[1].Message);
+            Assert.Empty(app.Device.Intents);
+
+            InstallPrintingApp(app);
+            Open(2);
+            Tap(app, "Preview/Reprint");
+            var newest = PrintHistoryService.Instance.EnumHistoryImages().ToList();
+            Assert.Equal(new[] { 40, 200, 120 }, newest.Select(Shade));
+            var intent = System.Text.Json.JsonDocument.Parse(app.Device.Intents.Single()).RootElement;
+            Assert.Equal("android.intent.action.SEND_MULTIPLE", intent.GetProperty("action").GetString());
+            Assert.EndsWith("/" + Path.GetFileName(newest[0].Path), intent.GetProperty("streams").EnumerateArray().Single().GetString());
+            Assert.False(preview.IsVisible);
         }
 
         [Fact]

@@ -317,7 +317,7 @@ namespace ElvaFen.Forms.ViewModels.Pages.Information
                 throw new Exception("Invalid HistoryImage.");
             }
             await NavigationService.Instance.DisplayAlertAsync(
-                    string.Format(LocalizeStrings.ms_Confirm_Reprint_Paper, paperTypeString),
+                    string.Format(paperTypeString, LocalizeStrings.ms_Confirm_Reprint_Paper),
                     LocalizeStrings.gl_OK);
 
             var linkManager = DependencyService.Get<IApplicationLinkManager>();
