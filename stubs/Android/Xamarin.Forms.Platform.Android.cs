@@ -38,6 +38,7 @@ namespace Xamarin.Forms
     public static class Forms
     {
         static readonly object AlertSubscriber = new object();
+        static readonly Dictionary<Type, object> Implementations = new Dictionary<Type, object>();
 
         public static Context Context { get; private set; }
 
@@ -51,15 +52,21 @@ namespace Xamarin.Forms
             Device.SetIdiom(activity.Resources.Configuration.SmallestScreenWidthDp >= 600 ? TargetIdiom.Tablet : TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            // As in a new process, the app's [assembly: Dependency] classes are what DependencyService.Get answers.
-            var register = typeof(DependencyService).GetMethods().Single(m => m.Name == nameof(DependencyService.Register) && m.GetGenericArguments().Length == 2);
+            // The app's [assembly: Dependency] classes are what DependencyService.Get answers (whatever a test put
+            // there before), one instance of each for the process, as on Android, where they outlive the activity
+            // (as the app's statics do, e.g. Permission.Instance, to which MainActivity hands the permission results).
+            var register = typeof(DependencyService).GetMethods().Single(m => m.Name == nameof(DependencyService.RegisterSingleton));
             var implementors = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributesData())
                 .Where(d => d.AttributeType == typeof(DependencyAttribute)).Select(d => (Type)d.ConstructorArguments[0].Value);
             foreach (var implementor in implementors)
             {
+                if (!Implementations.TryGetValue(implementor, out var instance))
+                {
+                    Implementations[implementor] = instance = Activator.CreateInstance(implementor);
+                }
                 foreach (var service in implementor.GetInterfaces())
                 {
-                    register.MakeGenericMethod(service, implementor).Invoke(null, null);
+                    register.MakeGenericMethod(service).Invoke(null, new[] { instance });
                 }
             }
 
@@ -215,6 +222,23 @@ namespace Xamarin.Forms.Platform.Android
     {
         VisualElement Element { get; }
         void SetElement(VisualElement element);
+    }
+
+    public static class Platform
+    {
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, IVisualElementRenderer> Renderers = new System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+
+        /// <summary>The renderer of the element while it is on screen; null when it has none.</summary>
+        public static IVisualElementRenderer GetRenderer(VisualElement element) => Renderers.TryGetValue(element, out var renderer) ? renderer : null;
+
+        internal static void SetRenderer(VisualElement element, IVisualElementRenderer renderer)
+        {
+            Renderers.Remove(element);
+            if (renderer != null)
+            {
+                Renderers.Add(element, renderer);
+            }
+        }
     }
 
     public abstract class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup, IVisualElementRenderer where TElement : VisualElement
@@ -442,6 +466,7 @@ namespace Xamarin.Forms.Platform.Android
                     {
                         var renderer = (IVisualElementRenderer)Activator.CreateInstance(type, _context);
                         _renderers[element] = renderer;
+                        Platform.SetRenderer(visual, renderer);
                         renderer.SetElement(visual);
                     }
                 }
@@ -477,6 +502,7 @@ namespace Xamarin.Forms.Platform.Android
             if (_renderers.TryGetValue(element, out var renderer))
             {
                 _renderers.Remove(element);
+                Platform.SetRenderer((VisualElement)element, null);
                 renderer.Dispose();
             }
         }

@@ -1,7 +1,15 @@
 // The start of the app on the stand-in device (stubs/Android): does what Android does when the user taps the
 // app's icon, and no more. It opens the device (the ELVAFEN_DEVICE folder), creates the app's Application (the
 // class marked [Application]) and then its main activity ([Activity(MainLauncher = true)]) with its lifecycle:
-// OnCreate with a null bundle, OnStart, OnResume. Run as a program it prints the screen and the alerts.
+// OnCreate with a null bundle, OnStart, OnResume. Run as a program it prints the screen and the alerts, then reads
+// commands from standard input, one a line, until its end, and prints the screen after each:
+//   tap <text or id>     taps what shows that text or automation id: a toolbar button (by text or id), a button, a
+//                        tile, a list row, a view with a tap gesture (an image also by its file name, e.g.
+//                        ic_preview_right_nml.png for the preview's next-page arrow)
+//   photo <n>            taps the n-th cell (from 0) of the photo grid; longpress <n> long-presses it
+//   answer <button>      the button that answers the next alert or action sheet (queued; the first button otherwise)
+//   back                 the back key
+//   sleep, resume        the app going to the background and coming back
 //
 // Public API, for tests and checks that act as a user:
 //   var app = Launcher.Launch(deviceFolder);   // a new process's launch of the app on that device (null: ELVAFEN_DEVICE)
@@ -11,11 +19,14 @@
 //   app.Activity        the running activity; app.IsFinishing tells whether it has finished
 //   app.CurrentPage     the page on screen (the top modal, or the navigation page's current page)
 //   app.Run(action)     does something on the main thread (tap a button, run a command) and waits until the app is idle
-//   app.Tap(name)       taps the toolbar button with that id (ctl_navigation_back, ctl_navigation_left_text_button,
-//                       ctl_navigation_right_text_button), as a user's finger would
+//   app.Tap(name)       taps what shows that text or automation id, as a user's finger would (see tap above); the
+//                       toolbar buttons' ids are ctl_navigation_back, ctl_navigation_left_text_button,
+//                       ctl_navigation_right_text_button
+//   app.TapPhoto(n), app.LongPressPhoto(n)   a tap or long press on the n-th cell of the grid on screen
 //   app.Back()          the back key
 //   app.Sleep(), app.Resume()   the app going to the background and coming back (OnPause/OnStop, OnStart/OnResume)
-//   app.Screen()        what is on screen, as text (what the program prints)
+//   app.Command(line)   one of the program's commands above
+//   app.Screen()        what is on screen, as text (what the program prints), with the alerts shown since the last call
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +50,8 @@ namespace ElvaFen.AndroidHost
     {
         static readonly Instrumentation Instrumentation = new Instrumentation();
 
+        int _alertsShown;
+
         public Device Device { get; private set; }
         public Activity Activity { get; private set; }
         public bool IsFinishing => Activity.IsFinishing;
@@ -48,6 +61,41 @@ namespace ElvaFen.AndroidHost
             var app = Launch(null);
             Console.WriteLine("Device: " + app.Device.Folder);
             Console.Write(app.Screen());
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (line.Trim().Length == 0)
+                {
+                    continue;
+                }
+                Console.WriteLine("> " + line.Trim());
+                try
+                {
+                    app.Command(line);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("! " + e.Message);
+                }
+                Console.Write(app.Screen());
+            }
+        }
+
+        public void Command(string line)
+        {
+            var words = line.Trim().Split(' ', 2);
+            var argument = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "tap": Tap(argument); break;
+                case "photo": TapPhoto(int.Parse(argument)); break;
+                case "longpress": LongPressPhoto(int.Parse(argument)); break;
+                case "answer": Device.Answers.Enqueue(argument); break;
+                case "back": Back(); break;
+                case "sleep": Sleep(); break;
+                case "resume": Resume(); break;
+                default: throw new ArgumentException("Unknown command: " + words[0] + " (tap, photo, longpress, answer, back, sleep, resume)");
+            }
         }
 
         public static Launcher Launch(string deviceFolder)
@@ -72,7 +120,26 @@ namespace ElvaFen.AndroidHost
             return launcher;
         }
 
-        public void Run(Action action) => MainThread.Instance.Run(action);
+        /// <summary>
+        /// Runs the action on the main thread, then waits until the app is idle: its main thread quiet and nothing
+        /// on screen saying that it is busy (a progress dialog, a running activity indicator).
+        /// </summary>
+        public void Run(Action action)
+        {
+            MainThread.Instance.Run(action);
+            var end = DateTime.UtcNow.AddSeconds(60);
+            while (Busy() && DateTime.UtcNow < end)
+            {
+                System.Threading.Thread.Sleep(10);
+                MainThread.Instance.Run(null);
+            }
+        }
+
+        bool Busy()
+        {
+            var page = Xamarin.Forms.Application.Current?.MainPage == null ? null : CurrentPage;
+            return Device.Dialogs.OfType<ProgressDialog>().Any() || (page?.Descendants().OfType<ActivityIndicator>().Any(a => a.IsRunning && Shown(a, page)) ?? false);
+        }
 
         public void Back() => Run(() => Activity.OnBackPressed());
 
@@ -102,15 +169,71 @@ namespace ElvaFen.AndroidHost
             }
         }
 
-        public void Tap(string toolbarButtonId)
+        /// <summary>A tap on what shows the text or automation id: a toolbar button first, then the page's elements.</summary>
+        public void Tap(string name)
         {
-            var button = Activity.FindViewById<Android.Widget.Button>(ResourceTable.Id("Id", toolbarButtonId));
-            if (button?.Visibility != ViewStates.Visible)
+            var toolbar = Activity.FindViewById<ViewGroup>(ResourceTable.Id("Id", "toolbar"));
+            var button = toolbar == null ? null : Views(toolbar).OfType<Android.Widget.Button>()
+                .FirstOrDefault(b => b.Visibility == ViewStates.Visible && (b.Text == name || ResourceTable.Name("Id", b.Id) == name));
+            if (button != null)
             {
-                throw new InvalidOperationException(toolbarButtonId + " is not on screen.");
+                Run(() => button.PerformClick());
+                return;
             }
-            Run(() => button.PerformClick());
+            var page = CurrentPage;
+            // The innermost first: a button inside a view that has its own tap gesture is the button.
+            foreach (var element in page.Descendants().OfType<VisualElement>().Where(e => Shown(e, page)).Reverse())
+            {
+                if (element is Button formsButton && Names(element).Contains(name) && formsButton.IsEnabled)
+                {
+                    Run(() => formsButton.SendClicked());
+                    return;
+                }
+                if (element is ListView list)
+                {
+                    var index = Enumerable.Range(0, list.TemplatedItems.Count).FirstOrDefault(i => Names(list.TemplatedItems[i]).Contains(name), -1);
+                    if (index >= 0)
+                    {
+                        Run(() => list.NotifyRowTapped(index, list.TemplatedItems[index]));
+                        return;
+                    }
+                }
+                var gesture = (element as Xamarin.Forms.View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                if (gesture != null && element.IsEnabled && Names(element).Contains(name))
+                {
+                    Run(() => gesture.SendTapped((Xamarin.Forms.View)element));
+                    return;
+                }
+                // A Home tile: a transparent view over the tile runs its command when the finger lifts inside it.
+                var touchUpInside = (System.Windows.Input.ICommand)element.GetValue(ElvaFen.Forms.Views.Effects.Controls.TouchUpInsideCommandProperty);
+                if (touchUpInside != null && Names(element.Parent).Contains(name))
+                {
+                    Run(() => touchUpInside.Execute(null));
+                    return;
+                }
+            }
+            throw new InvalidOperationException(name + " is not on screen.");
         }
+
+        public void TapPhoto(int index) => Run(() => Cell(index).PerformClick());
+
+        public void LongPressPhoto(int index) => Run(() => Cell(index).PerformLongClick());
+
+        /// <summary>A cell of the photo grid on screen, in its native (RecyclerView) view.</summary>
+        View Cell(int index)
+        {
+            var grid = CurrentPage.Descendants().OfType<ElvaFen.Forms.Views.Controls.GridView.GridView>().First();
+            var control = ((ViewGroup)Xamarin.Forms.Platform.Android.Platform.GetRenderer(grid)).GetChildAt(0);
+            return ((ViewGroup)control).GetChildAt(index);
+        }
+
+        /// <summary>Whether the element and all its parents up to the page are visible.</summary>
+        static bool Shown(Element element, Page page) => element == page || (element is VisualElement v && v.IsVisible && Shown(v.Parent, page));
+
+        /// <summary>The texts, automation ids and image file names that the element and what is in it show.</summary>
+        static IEnumerable<string> Names(Element element) => new[] { element }.Concat(element.Descendants()).Concat((element as ViewCell)?.View?.Descendants().Prepend(((ViewCell)element).View) ?? Enumerable.Empty<Element>())
+            .SelectMany(e => new[] { (e as Label)?.Text, (e as Button)?.Text, (e as TextCell)?.Text, ElvaFen.Forms.Views.Effects.Automation.GetId(e), ((e as Image)?.Source as FileImageSource)?.File })
+            .Where(n => !string.IsNullOrEmpty(n));
 
         public string Screen()
         {
@@ -125,7 +248,7 @@ namespace ElvaFen.AndroidHost
                     .Where(t => !string.IsNullOrEmpty(t));
                 text.AppendLine("Toolbar: " + string.Join(" ", items));
             }
-            foreach (var element in page.Descendants().OfType<VisualElement>().Where(e => e.IsVisible))
+            foreach (var element in page.Descendants().OfType<VisualElement>().Where(e => Shown(e, page)))
             {
                 if (element is Label label && !string.IsNullOrEmpty(label.Text ?? label.FormattedText?.ToString()))
                 {
@@ -133,17 +256,30 @@ namespace ElvaFen.AndroidHost
                 }
                 else if (element is Button button && !string.IsNullOrEmpty(button.Text))
                 {
-                    text.AppendLine($"  [{button.Text}]");
+                    text.AppendLine(button.IsEnabled ? $"  [{button.Text}]" : $"  [{button.Text}] (disabled)");
+                }
+                else if (element is ListView list)
+                {
+                    foreach (var cell in list.TemplatedItems)
+                    {
+                        text.AppendLine("  - " + string.Join(" ", Names(cell)));
+                    }
+                }
+                else if (element is ElvaFen.Forms.Views.Controls.GridView.GridView grid && Xamarin.Forms.Platform.Android.Platform.GetRenderer(grid) is ViewGroup renderer && renderer.ChildCount > 0)
+                {
+                    var cells = Views(renderer.GetChildAt(0)).OfType<ElvaFen.Droid.Views.Controls.GridView.GridNativeCellLayout>().ToList();
+                    text.AppendLine($"  Grid: {cells.Count} cells" + (cells.Any(c => c.Checked) ? ", checked " + string.Join(" ", cells.Select((c, i) => c.Checked ? i : -1).Where(i => i >= 0)) : ""));
                 }
             }
             foreach (var dialog in Device.Dialogs.OfType<AlertDialog>())
             {
                 text.AppendLine("Dialog: " + dialog.Message);
             }
-            foreach (var alert in Device.Alerts)
+            foreach (var alert in Device.Alerts.Skip(_alertsShown))
             {
                 text.AppendLine("Alert: " + alert);
             }
+            _alertsShown = Device.Alerts.Count;
             if (IsFinishing)
             {
                 text.AppendLine("(finished)");

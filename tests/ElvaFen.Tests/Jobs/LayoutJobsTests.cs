@@ -1,0 +1,171 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using ElvaFen.AndroidHost;
+using ElvaFen.Droid.Common.ContextService;
+using ElvaFen.Droid.Models.Preference;
+using ElvaFen.Forms.Models.Photo;
+using ElvaFen.Forms.ViewModels.Pages;
+using ElvaFen.Forms.Views.Pages;
+using FFImageLoading;
+using FFImageLoading.Forms;
+using SkiaSharp;
+using Xunit;
+
+namespace ElvaFen.Tests.Jobs
+{
+    /// <summary>Layout preview, photo selection, export and print, as a user does them on a device with a few photos.</summary>
+    [Collection("Device")]
+    public class LayoutJobsTests
+    {
+        /// <summary>
+        /// A device whose storage holds, in this order: 320x240, 300x200 turned upright by its EXIF orientation (a
+        /// 200x300 portrait), 200x200 and 40x30 (too small to be laid out). This version has been launched before.
+        /// </summary>
+        static Launcher LaunchHome()
+        {
+            var device = Path.Combine(Path.GetTempPath(), "elvafen-test-" + Guid.NewGuid().ToString("N"));
+            var dcim = Directory.CreateDirectory(Path.Combine(device, "storage", "DCIM")).FullName;
+            var sizes = new[] { (320, 240), (300, 200), (200, 200), (40, 30) };
+            for (var i = 0; i < sizes.Length; i++)
+            {
+                using (var bitmap = new SKBitmap(sizes[i].Item1, sizes[i].Item2))
+                {
+                    bitmap.Erase(new SKColor((byte)(60 * i), 120, 200));
+                    var jpeg = SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Jpeg, 90).ToArray();
+                    // An APP1 Exif segment with one IFD entry, Orientation (0x0112) = 6, right after SOI.
+                    var exif = i != 1 ? new byte[0] : new byte[] { 0xFF, 0xE1, 0, 34, (byte)'E', (byte)'x', (byte)'i', (byte)'f', 0, 0,
+                        (byte)'M', (byte)'M', 0, 42, 0, 0, 0, 8, 0, 1, 0x01, 0x12, 0, 3, 0, 0, 0, 1, 0, 6, 0, 0, 0, 0, 0, 0 };
+                    File.WriteAllBytes(Path.Combine(dcim, $"{(char)('a' + i)}.jpg"), jpeg.Take(2).Concat(exif).Concat(jpeg.Skip(2)).ToArray());
+                }
+            }
+            Launcher.Launch(device);
+            var preference = new Preference();
+            preference.Initialize(new ContextService());
+            preference.SetString("RecentLaunchVersion", new ElvaFen.Droid.Models.AppInfo.AppInfo().GetVersionName());
+            return Launcher.Launch(device);
+        }
+
+        static LayoutPreviewViewModel Preview(Launcher app) => (LayoutPreviewViewModel)((LayoutPreviewPage)app.CurrentPage).ViewModel;
+
+        /// <summary>The JPEG of the page the preview shows, as its image loaded it (from the image cache, under its key).</summary>
+        static byte[] ShownPage(Launcher app)
+        {
+            var image = app.CurrentPage.Descendants().OfType<CachedImage>().Single();
+            var key = ((LayoutStreamImageSource)image.Source).Key;
+            var data = ImageService.Instance.LoadStream(_ => Task.FromResult<Stream>(null)).CacheKey(key).LoadAsync(CancellationToken.None).Result;
+            using (var codec = SKCodec.Create(new MemoryStream(data)))
+            {
+                Assert.Equal(SKEncodedImageFormat.Jpeg, codec.EncodedFormat);
+            }
+            return data;
+        }
+
+        /// <summary>Height / width of a JPEG.</summary>
+        static double Ratio(byte[] jpeg)
+        {
+            using (var codec = SKCodec.Create(new MemoryStream(jpeg)))
+            {
+                return (double)codec.Info.Height / codec.Info.Width;
+            }
+        }
+
+        /// <summary>Taps a setting of the settings bar and one of its values; the value shown selected afterwards.</summary>
+        static string Set(Launcher app, string setting, string value = null)
+        {
+            app.Tap(setting);
+            if (value != null)
+            {
+                app.Tap(value);
+            }
+            return Preview(app).ValueItems.Single(i => i.IsSelect).SettingTitle;
+        }
+
+        static string Preference(string key)
+        {
+            var preference = new Preference();
+            preference.Initialize(new ContextService());
+            return preference.GetString(key, null);
+        }
+
+        static void SelectPhotos(Launcher app, params int[] cells)
+        {
+            app.Tap("Select Photos");
+            Assert.IsType<PhotoSelectPage>(app.CurrentPage);
+            foreach (var cell in cells)
+            {
+                app.TapPhoto(cell);
+            }
+            app.Tap("OK");
+        }
+
+        [Fact]
+        public void LayoutPreview_PagesSettingsFitReshuffleAndBack()
+        {
+            var app = LaunchHome();
+            app.Tap("N-up");
+            var preview = Preview(app);
+            Assert.Equal(1, preview.PageCount);
+            Assert.Equal(1480.0 / 1000, Ratio(ShownPage(app)), 2);
+
+            SelectPhotos(app, 0, 1, 2);
+            Assert.IsType<LayoutPreviewPage>(app.CurrentPage);
+            Assert.Equal(2, preview.PageCount);
+            Assert.Contains("Page 1/2", app.Screen());
+            app.Tap("ic_preview_right_nml.png");
+            Assert.Contains("Page 2/2", app.Screen());
+            Assert.Throws<InvalidOperationException>(() => app.Tap("ic_preview_right_nml.png"));
+            app.Tap("ic_preview_left_nml.png");
+            Assert.Contains("Page 1/2", app.Screen());
+
+            // Each setting changes the page, is kept and re-renders.
+            var shown = ShownPage(app);
+            foreach (var (setting, value, key, kept) in new[] { ("Layout", "4-up", "LayoutTypeNup", "Nup_4"), ("Paper Size", "Panorama", "PaperType", "L"),
+                ("Border", "On", "Borderless", "True"), ("Background Color", "Black", "BorderColor", "Black") })
+            {
+                Assert.Equal(value, Set(app, setting, value));
+                Assert.Equal(kept, Preference(key));
+                Assert.NotEqual(shown, shown = ShownPage(app));
+            }
+            Assert.Equal(1, preview.PageCount);
+            Assert.True(preview.HasBlank);
+            Assert.Equal(2540.0 / 890, Ratio(shown), 2);
+            app.Tap("Fit");
+            Assert.False(preview.IsTrimming);
+            Assert.Equal("Inside", Preference("FittingMethod"));
+            Assert.NotEqual(shown, ShownPage(app));
+
+            // Back asks; No keeps the photos, Yes drops them. The preview opens again with the kept settings.
+            app.Device.Answers.Enqueue("No");
+            app.Back();
+            Assert.IsType<LayoutPreviewPage>(app.CurrentPage);
+            Assert.Equal(3, PhotoSelectionService.Instance.SelectedPhotos.Count);
+            app.Back();
+            Assert.IsType<HomePage>(app.CurrentPage);
+            Assert.Empty(PhotoSelectionService.Instance.SelectedPhotos);
+            Assert.Equal(2, app.Device.Alerts.Count(a => a.Message == "Deselect all selected photos?"));
+            app.Tap("N-up");
+            Assert.Equal(new[] { "4-up", "Panorama", "On", "Black" }, new[] { "Layout", "Paper Size", "Border", "Background Color" }.Select(s => Set(app, s)));
+            Assert.False(Preview(app).IsTrimming);
+            Assert.Equal(2540.0 / 890, Ratio(ShownPage(app)), 2);
+            app.Back();
+
+            // Shuffle: orientation, and Reshuffle scatters the photos anew; Seal: dots.
+            app.Tap("Shuffle");
+            SelectPhotos(app, 0, 1, 2);
+            Assert.Equal("Landscape", Set(app, "Orientation", "Landscape"));
+            shown = ShownPage(app);
+            Assert.True(Ratio(shown) < 1);
+            app.Tap("Reshuffle");
+            Assert.NotEqual(shown, ShownPage(app));
+            app.Back();
+            app.Tap("Seal");
+            shown = ShownPage(app);
+            Assert.Equal("Off", Set(app, "Dot", "Off"));
+            Assert.Equal("False", Preference("FillDots"));
+            Assert.NotEqual(shown, ShownPage(app));
+        }
+    }
+}
