@@ -203,6 +203,7 @@ namespace Android.App
             if (!IsShowing)
             {
                 Device.Current.Dialogs.Add(this);
+                Device.Current.ShownDialogs.Add(this);
             }
         }
 

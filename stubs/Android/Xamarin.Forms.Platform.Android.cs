@@ -38,7 +38,6 @@ namespace Xamarin.Forms
     public static class Forms
     {
         static readonly object AlertSubscriber = new object();
-        static readonly Dictionary<Type, object> Implementations = new Dictionary<Type, object>();
 
         public static Context Context { get; private set; }
 
@@ -52,21 +51,15 @@ namespace Xamarin.Forms
             Device.SetIdiom(activity.Resources.Configuration.SmallestScreenWidthDp >= 600 ? TargetIdiom.Tablet : TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            // The app's [assembly: Dependency] classes are what DependencyService.Get answers (whatever a test put
-            // there before), one instance of each for the process, as on Android, where they outlive the activity
-            // (as the app's statics do, e.g. Permission.Instance, to which MainActivity hands the permission results).
-            var register = typeof(DependencyService).GetMethods().Single(m => m.Name == nameof(DependencyService.RegisterSingleton));
+            // As in a new process, the app's [assembly: Dependency] classes are what DependencyService.Get answers.
+            var register = typeof(DependencyService).GetMethods().Single(m => m.Name == nameof(DependencyService.Register) && m.GetGenericArguments().Length == 2);
             var implementors = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributesData())
                 .Where(d => d.AttributeType == typeof(DependencyAttribute)).Select(d => (Type)d.ConstructorArguments[0].Value);
             foreach (var implementor in implementors)
             {
-                if (!Implementations.TryGetValue(implementor, out var instance))
-                {
-                    Implementations[implementor] = instance = Activator.CreateInstance(implementor);
-                }
                 foreach (var service in implementor.GetInterfaces())
                 {
-                    register.MakeGenericMethod(service).Invoke(null, new[] { instance });
+                    register.MakeGenericMethod(service, implementor).Invoke(null, null);
                 }
             }
 

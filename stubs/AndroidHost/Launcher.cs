@@ -13,9 +13,11 @@
 //
 // Public API, for tests and checks that act as a user:
 //   var app = Launcher.Launch(deviceFolder);   // a new process's launch of the app on that device (null: ELVAFEN_DEVICE)
+//   Launcher.NewProcess()   the app's singletons unmade, as a new process finds them (Launch does it first)
 //   app.Device          the device: Answers (queue the button texts that answer the coming alerts and action sheets;
 //                       the first button when empty), Alerts (every alert shown), Dialogs (progress dialogs on
-//                       screen), Intents (the started-intent log), Install(package, schemes...), Deny(permission)
+//                       screen), ShownDialogs (every dialog shown), Intents (the started-intent log),
+//                       Install(package, schemes...), Deny(permission)
 //   app.Activity        the running activity; app.IsFinishing tells whether it has finished
 //   app.CurrentPage     the page on screen (the top modal, or the navigation page's current page)
 //   app.Run(action)     does something on the main thread (tap a button, run a command) and waits until the app is idle
@@ -26,7 +28,8 @@
 //   app.Back()          the back key
 //   app.Sleep(), app.Resume()   the app going to the background and coming back (OnPause/OnStop, OnStart/OnResume)
 //   app.Command(line)   one of the program's commands above
-//   app.Screen()        what is on screen, as text (what the program prints), with the alerts shown since the last call
+//   app.Screen()        what is on screen, as text (what the program prints), with the alerts and dialogs shown since
+//                       the last call
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,6 +54,7 @@ namespace ElvaFen.AndroidHost
         static readonly Instrumentation Instrumentation = new Instrumentation();
 
         int _alertsShown;
+        int _dialogsShown;
 
         public Device Device { get; private set; }
         public Activity Activity { get; private set; }
@@ -104,6 +108,7 @@ namespace ElvaFen.AndroidHost
             {
                 Environment.SetEnvironmentVariable(Device.FolderVariable, deviceFolder);
             }
+            NewProcess();
             var launcher = new Launcher { Device = Device.Open() };
             var types = typeof(ElvaFen.Droid.MainActivity).Assembly.GetTypes();
             launcher.Run(() =>
@@ -121,9 +126,25 @@ namespace ElvaFen.AndroidHost
         }
 
         /// <summary>
-        /// Runs the action on the main thread, then waits until the app is idle: its main thread quiet and nothing
-        /// on screen saying that it is busy (a progress dialog, a running activity indicator).
+        /// Runs the action on the main thread, then waits until the app is idle: its main thread quiet, no work
+        /// waiting for a thread, and nothing on screen saying that it is busy (a progress dialog, a running activity
+        /// indicator).
         /// </summary>
+        /// <summary>
+        /// What the app finds in a new process: none of its singletons made yet (the static field of a class that holds
+        /// its one instance, e.g. the photo selection, the print history and its folders, the permission requests).
+        /// </summary>
+        public static void NewProcess()
+        {
+            foreach (var field in new[] { typeof(ElvaFen.Droid.MainActivity).Assembly, typeof(ElvaFen.Forms.App).Assembly, typeof(ElvaFen.Models.Common.IBaseImage).Assembly }
+                .SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .Where(f => f.FieldType == f.DeclaringType && !f.IsInitOnly && !f.IsLiteral))
+            {
+                field.SetValue(null, null);
+            }
+        }
+
         public void Run(Action action)
         {
             MainThread.Instance.Run(action);
@@ -138,7 +159,8 @@ namespace ElvaFen.AndroidHost
         bool Busy()
         {
             var page = Xamarin.Forms.Application.Current?.MainPage == null ? null : CurrentPage;
-            return Device.Dialogs.OfType<ProgressDialog>().Any() || (page?.Descendants().OfType<ActivityIndicator>().Any(a => a.IsRunning && Shown(a, page)) ?? false);
+            return System.Threading.ThreadPool.PendingWorkItemCount > 0 || Device.Dialogs.OfType<ProgressDialog>().Any()
+                || (page?.Descendants().OfType<ActivityIndicator>().Any(a => a.IsRunning && Shown(a, page)) ?? false);
         }
 
         public void Back() => Run(() => Activity.OnBackPressed());
@@ -271,10 +293,11 @@ namespace ElvaFen.AndroidHost
                     text.AppendLine($"  Grid: {cells.Count} cells" + (cells.Any(c => c.Checked) ? ", checked " + string.Join(" ", cells.Select((c, i) => c.Checked ? i : -1).Where(i => i >= 0)) : ""));
                 }
             }
-            foreach (var dialog in Device.Dialogs.OfType<AlertDialog>())
+            foreach (var dialog in Device.ShownDialogs.Skip(_dialogsShown).Union(Device.Dialogs).OfType<AlertDialog>())
             {
-                text.AppendLine("Dialog: " + dialog.Message);
+                text.AppendLine((dialog.IsShowing ? "Dialog: " : "Dialog (closed): ") + dialog.Message);
             }
+            _dialogsShown = Device.ShownDialogs.Count;
             foreach (var alert in Device.Alerts.Skip(_alertsShown))
             {
                 text.AppendLine("Alert: " + alert);

@@ -43,6 +43,9 @@ namespace Android.StandIn
         /// <summary>The dialogs on screen (e.g. a progress dialog), topmost last.</summary>
         public List<Android.App.Dialog> Dialogs { get; } = new List<Android.App.Dialog>();
 
+        /// <summary>Every dialog shown, in order, whether still on screen or not.</summary>
+        public List<Android.App.Dialog> ShownDialogs { get; } = new List<Android.App.Dialog>();
+
         Device(string folder)
         {
             Folder = Path.GetFullPath(folder);
@@ -80,7 +83,12 @@ namespace Android.StandIn
 
         public void Install(string package, params string[] schemes) => AddState("installed " + string.Join(" ", new[] { package }.Concat(schemes)));
 
-        public void Deny(string permission) => AddState("deny " + permission);
+        /// <summary>The user denies the permission: in the system dialog, or by switching it off in the app's settings once granted.</summary>
+        public void Deny(string permission)
+        {
+            var lines = File.Exists(StatePath) ? File.ReadAllLines(StatePath) : new string[0];
+            File.WriteAllLines(StatePath, lines.Where(l => l != "granted " + permission).Append("deny " + permission));
+        }
 
         /// <summary>The intents started so far, one JSON object each (action, data, type, package, class, flags, streams, requestCode).</summary>
         public IReadOnlyList<string> Intents => File.Exists(IntentLogPath) ? File.ReadAllLines(IntentLogPath) : new string[0];

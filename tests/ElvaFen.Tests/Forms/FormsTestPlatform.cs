@@ -27,6 +27,8 @@ namespace ElvaFen.Tests.Forms
         /// <summary>Applied before each test: the Droid tests' launches set the stand-in platform and the app's services.</summary>
         public static void Init()
         {
+            // The launches made the app's singletons (e.g. the print history) on their devices.
+            ElvaFen.AndroidHost.Launcher.NewProcess();
             Device.PlatformServices = new PlatformServices();
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new Services());
             DependencyService.RegisterSingleton<IPreference>(new Services());

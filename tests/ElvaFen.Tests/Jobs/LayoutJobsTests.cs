@@ -8,7 +8,9 @@ using ElvaFen.Droid.Common.ContextService;
 using ElvaFen.Droid.Models.Preference;
 using ElvaFen.Forms.Models.Photo;
 using ElvaFen.Forms.ViewModels.Pages;
+using ElvaFen.Forms.Views.Controls.GridView;
 using ElvaFen.Forms.Views.Pages;
+using Xamarin.Forms;
 using FFImageLoading;
 using FFImageLoading.Forms;
 using SkiaSharp;
@@ -22,13 +24,14 @@ namespace ElvaFen.Tests.Jobs
     {
         /// <summary>
         /// A device whose storage holds, in this order: 320x240, 300x200 turned upright by its EXIF orientation (a
-        /// 200x300 portrait), 200x200 and 40x30 (too small to be laid out). This version has been launched before.
+        /// 200x300 portrait), 200x200, 40x30 (too small to be laid out), then as many more 100x80 as asked. This
+        /// version has been launched before.
         /// </summary>
-        static Launcher LaunchHome()
+        static Launcher LaunchHome(int more = 0)
         {
             var device = Path.Combine(Path.GetTempPath(), "elvafen-test-" + Guid.NewGuid().ToString("N"));
             var dcim = Directory.CreateDirectory(Path.Combine(device, "storage", "DCIM")).FullName;
-            var sizes = new[] { (320, 240), (300, 200), (200, 200), (40, 30) };
+            var sizes = new[] { (320, 240), (300, 200), (200, 200), (40, 30) }.Concat(Enumerable.Repeat((100, 80), more)).ToArray();
             for (var i = 0; i < sizes.Length; i++)
             {
                 using (var bitmap = new SKBitmap(sizes[i].Item1, sizes[i].Item2))
@@ -38,7 +41,7 @@ namespace ElvaFen.Tests.Jobs
                     // An APP1 Exif segment with one IFD entry, Orientation (0x0112) = 6, right after SOI.
                     var exif = i != 1 ? new byte[0] : new byte[] { 0xFF, 0xE1, 0, 34, (byte)'E', (byte)'x', (byte)'i', (byte)'f', 0, 0,
                         (byte)'M', (byte)'M', 0, 42, 0, 0, 0, 8, 0, 1, 0x01, 0x12, 0, 3, 0, 0, 0, 1, 0, 6, 0, 0, 0, 0, 0, 0 };
-                    File.WriteAllBytes(Path.Combine(dcim, $"{(char)('a' + i)}.jpg"), jpeg.Take(2).Concat(exif).Concat(jpeg.Skip(2)).ToArray());
+                    File.WriteAllBytes(Path.Combine(dcim, $"{i:00}.jpg"), jpeg.Take(2).Concat(exif).Concat(jpeg.Skip(2)).ToArray());
                 }
             }
             Launcher.Launch(device);
@@ -166,6 +169,139 @@ namespace ElvaFen.Tests.Jobs
             Assert.Equal("Off", Set(app, "Dot", "Off"));
             Assert.Equal("False", Preference("FillDots"));
             Assert.NotEqual(shown, ShownPage(app));
+        }
+
+        [Fact]
+        public void PhotoSelection_PermissionGridRulesPreviewDeselectOkCancel()
+        {
+            var app = LaunchHome();
+            app.Tap("Single");
+            app.Tap("Select Photos");
+            var page = (PhotoSelectPage)app.CurrentPage;
+            var select = (PhotoSelectViewModel)page.ViewModel;
+            var temp = PhotoSelectionService.Instance.TempSelectedPhotos;
+            Assert.Equal("Select Photos", page.Title);
+            Assert.Equal(4, select.Photos.Count());
+            Assert.Contains("Grid: 4 cells", app.Screen());
+
+            app.TapPhoto(0);
+            Assert.Contains("Grid: 4 cells, checked 0", app.Screen());
+            Assert.Equal("1 / 400", select.SelectedPhotosCountText);
+            app.TapPhoto(0);
+            Assert.Empty(temp);
+            app.TapPhoto(3);
+            Assert.StartsWith("There are photos that are not", app.Device.Alerts.Single().Message);
+            Assert.Empty(temp);
+
+            // The long press preview shows the portrait upright; its check mark selects.
+            var overlay = page.Descendants().OfType<PreviewView>().Single();
+            FFImageLoading.Work.ImageInformation shown = null;
+            overlay.FindByName<CachedImage>("PreviewCachedImage").Success += (sender, e) => shown = e.ImageInformation;
+            app.LongPressPhoto(1);
+            Assert.True(overlay.IsVisible);
+            Assert.True(shown.CurrentHeight > shown.CurrentWidth);
+            app.Tap("ic_preview_check_off.png");
+            Assert.Equal(select.Photos.ElementAt(1).Id, temp.Single().Id);
+            app.Tap("Close");
+            Assert.False(overlay.IsVisible);
+
+            app.Device.Answers.Enqueue("No");
+            app.Tap("Deselect All");
+            Assert.Single(temp);
+            app.Tap("Deselect All");
+            Assert.Empty(temp);
+            app.TapPhoto(0);
+            app.TapPhoto(2);
+            app.Tap("OK");
+            Assert.Equal(2, Preview(app).PageCount);
+
+            // Cancel leaves the selection as it was; the permission was asked once.
+            app.Tap("Select Photos");
+            app.TapPhoto(1);
+            app.Tap("Cancel");
+            Assert.Equal(2, PhotoSelectionService.Instance.SelectedPhotos.Count);
+            Assert.Equal(2, Preview(app).PageCount);
+            Assert.Single(File.ReadAllLines(app.Device.StatePath), "asked android.permission.READ_EXTERNAL_STORAGE");
+
+            // Album selection (the iOS path) lists the device's storage as an album, and opens its photos.
+            app.Run(() => ElvaFen.Forms.Common.NavigationService.NavigationService.Instance.PushModalAsync<AlbumSelectViewModel>());
+            var album = ((AlbumSelectViewModel)((AlbumSelectPage)app.CurrentPage).ViewModel).Albums.Single().DisplayTitle;
+            app.Tap(album);
+            Assert.Equal(album, app.CurrentPage.Title);
+            Assert.Equal(4, ((PhotoSelectViewModel)((PhotoSelectPage)app.CurrentPage).ViewModel).Photos.Count());
+        }
+
+        [Fact]
+        public void Export_EveryPageAtPaperSizeIntoTheExportFolder_NothingWhenDenied()
+        {
+            var app = LaunchHome();
+            app.Tap("Single");
+            SelectPhotos(app, 0, 1, 2);
+            app.Tap("Export");
+            var folder = Path.Combine(app.Device.Folder, "storage", "Mobile Photo Print");
+            var pages = Directory.GetFiles(folder).Select(f => SKBitmap.Decode(f)).ToList();
+            Assert.Equal(3, pages.Count);
+            Assert.All(pages, p => Assert.Equal((1000, 1480), (p.Width, p.Height)));
+            Assert.Equal("Export complete.", app.Device.Alerts.Last().Message);
+            Assert.Empty(app.Device.Dialogs);
+
+            Directory.Delete(folder, true);
+            app.Device.Deny("android.permission.WRITE_EXTERNAL_STORAGE");
+            app.Tap("Export");
+            Assert.False(Directory.Exists(folder));
+        }
+
+        [Fact]
+        public void Print_QuestionsStoreThenPagesIntoTemporaryOrHistoryAndOneSendMultiple()
+        {
+            var app = LaunchHome(18);
+            var alerts = app.Device.Alerts;
+            string Constant(string name) => (string)typeof(ElvaFen.Droid.Models.ApplicationLink.ApplicationLinkManager)
+                .GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            string[] Sent() => System.Text.Json.JsonDocument.Parse(app.Device.Intents.Last()).RootElement.GetProperty("streams").EnumerateArray().Select(u => u.GetString()).ToArray();
+            var files = Path.Combine(app.Device.Folder, "data", "files", ".Print");
+
+            // A layout with blank space asks first: No stops. Yes goes on; the printing app is missing: Yes opens the store.
+            app.Tap("N-up");
+            SelectPhotos(app, 0, 1, 2);
+            Set(app, "Layout", "4-up");
+            app.Device.Answers.Enqueue("No");
+            app.Tap("Print");
+            Assert.StartsWith("There are small print spacings.", alerts.Last().Message);
+            app.Tap("Print");
+            Assert.StartsWith("Preview capabilities are necessary", alerts.Last().Message);
+            Assert.Contains($"\"data\":\"{Constant("StoreURLCPIS")}\"", app.Device.Intents.Single());
+            Assert.False(Directory.Exists(files));
+
+            // Installed, with Save Print History off: the reminder, the progress dialog, the page in the temporary folder, sent.
+            app.Device.Install(Constant("PackageNameCPIS"), Constant("URLSchemeCPISPhotos").Split(':')[0]);
+            var preference = new Preference();
+            preference.Initialize(new ContextService());
+            preference.SetBool("IsSavePrintHistory", false);
+            app.Tap("Print");
+            Assert.Equal("Please set the printer to the borderless print mode.", alerts.Last().Message);
+            Assert.IsType<Android.App.ProgressDialog>(app.Device.ShownDialogs.Single());
+            Assert.Empty(app.Device.Dialogs);
+            Assert.Equal(new[] { "TmpHistory" }, Directory.GetDirectories(files).Select(Path.GetFileName));
+            var page = Directory.GetFiles(Path.Combine(files, "TmpHistory"), "*.jpg").Single();
+            Assert.True(File.Exists(Path.ChangeExtension(page, ".json")));
+            Assert.Equal(new[] { "content://SPLProvider/tmp_history/" + Path.GetFileName(page) }, Sent());
+            Assert.Contains("\"action\":\"android.intent.action.SEND_MULTIPLE\"", app.Device.Intents.Last());
+
+            // 21 pages, history on: the page limit asks first: No stops. Yes: every page and its settings in the history, 20 sent.
+            preference.SetBool("IsSavePrintHistory", true);
+            app.Back();
+            app.Tap("Single");
+            SelectPhotos(app, new[] { 0, 1, 2 }.Concat(Enumerable.Range(4, 18)).ToArray());
+            app.Device.Answers.Enqueue("No");
+            app.Tap("Print");
+            Assert.Equal("Make it 100 pages or fewer.", alerts.Last().Message);
+            Assert.Equal(2, app.Device.Intents.Count);
+            app.Tap("Print");
+            var history = Directory.GetFiles(Path.Combine(files, "History"), "*.jpg");
+            Assert.Equal(21, history.Length);
+            Assert.All(history, f => Assert.True(File.Exists(Path.ChangeExtension(f, ".json"))));
+            Assert.Equal(history.OrderBy(f => f).Take(20).Select(f => "content://SPLProvider/history/" + Path.GetFileName(f)), Sent());
         }
     }
 }

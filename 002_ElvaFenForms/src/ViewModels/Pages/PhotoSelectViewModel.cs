@@ -129,7 +129,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
         public bool IsPreviewCreating { get; set; }
         public PhotoSelectViewModel()
         {
-            Title = LocalizeStrings.gl_SelectPhoto_Title;
+            Title = string.Format(LocalizeStrings.gl_SelectPhoto_Title, LocalizeStrings.gl_Preview_Select_Photos);
             if (Device.RuntimePlatform == Device.Android)
             {
                 LeftBarButtonItem = new BarButtonItem()
@@ -164,6 +164,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
                 //Receive the photo album ID.
                 var album = (PhotoAlbum)param;
                 _targetSource = album.Id;
+                Title = string.Format(LocalizeStrings.gl_SelectPhoto_Title, album.DisplayTitle);
             }
         }
         public override async void OnAppearing()
