@@ -185,7 +185,7 @@ namespace Android.App
         public int Which { get; }
     }
 
-    /// <summary>A dialog on the device's screen (Device.Current.Dialogs while showing).</summary>
+    /// <summary>A dialog on the device's screen (Device.Current.Dialogs while showing; ShownDialogs once shown).</summary>
     public class Dialog : Java.Lang.Object
     {
         public Dialog(Context context)

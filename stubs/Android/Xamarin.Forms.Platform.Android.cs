@@ -1,5 +1,6 @@
 // Stand-in of Xamarin.Forms' Android platform (Xamarin.Forms.Platform.Android.dll, which needs Mono.Android): only
-// what ElvaFen.Droid calls and what Xamarin.Forms Core needs to run. Forms.Init sets Device.PlatformServices
+// what ElvaFen.Droid calls and what Xamarin.Forms Core needs to run, plus Platform.GetRenderer (real API), through
+// which the host reaches the native view of an element to tap it. Forms.Init sets Device.PlatformServices
 // (RuntimePlatform "Android", the main thread of Android.StandIn.MainThread), registers the assemblies'
 // [assembly: ...] attributes (Registrar.RegisterAll) and answers page alerts and action sheets from
 // StandInDevice.Current.Answers (accept when empty), recording each in StandInDevice.Current.Alerts. LoadApplication shows the

@@ -136,7 +136,8 @@ namespace ElvaFen.AndroidHost
         /// </summary>
         public static void NewProcess()
         {
-            foreach (var field in new[] { typeof(ElvaFen.Droid.MainActivity).Assembly, typeof(ElvaFen.Forms.App).Assembly, typeof(ElvaFen.Models.Common.IBaseImage).Assembly }
+            var app = new[] { "ElvaFen.Droid", "ElvaFen.Forms", "ElvaFen.Models" };
+            foreach (var field in AppDomain.CurrentDomain.GetAssemblies().Where(a => app.Contains(a.GetName().Name))
                 .SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters)
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 .Where(f => f.FieldType == f.DeclaringType && !f.IsInitOnly && !f.IsLiteral))
@@ -206,8 +207,12 @@ namespace ElvaFen.AndroidHost
             // The innermost first: a button inside a view that has its own tap gesture is the button.
             foreach (var element in page.Descendants().OfType<VisualElement>().Where(e => Shown(e, page)).Reverse())
             {
-                if (element is Button formsButton && Names(element).Contains(name) && formsButton.IsEnabled)
+                if (element is Button formsButton && Names(element).Contains(name))
                 {
+                    if (!formsButton.IsEnabled)
+                    {
+                        throw new InvalidOperationException(name + " is disabled.");
+                    }
                     Run(() => formsButton.SendClicked());
                     return;
                 }

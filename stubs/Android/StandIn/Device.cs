@@ -62,9 +62,11 @@ namespace Android.StandIn
         static void Link(string name, string target)
         {
             var path = Path.Combine(MountDir, name);
-            if (Directory.Exists(path) || File.Exists(path))
+            // The link of the device opened before, whose folder may be gone by now.
+            var link = new FileInfo(path);
+            if (link.LinkTarget != null)
             {
-                Directory.Delete(path);
+                link.Delete();
             }
             Directory.CreateSymbolicLink(path, target);
         }

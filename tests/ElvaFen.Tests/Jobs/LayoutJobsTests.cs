@@ -20,17 +20,20 @@ namespace ElvaFen.Tests.Jobs
 {
     /// <summary>Layout preview, photo selection, export and print, as a user does them on a device with a few photos.</summary>
     [Collection("Device")]
-    public class LayoutJobsTests
+    public class LayoutJobsTests : IDisposable
     {
+        readonly string _device = Path.Combine(Path.GetTempPath(), "elvafen-test-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose() => Directory.Delete(_device, true);
+
         /// <summary>
         /// A device whose storage holds, in this order: 320x240, 300x200 turned upright by its EXIF orientation (a
         /// 200x300 portrait), 200x200, 40x30 (too small to be laid out), then as many more 100x80 as asked. This
         /// version has been launched before.
         /// </summary>
-        static Launcher LaunchHome(int more = 0)
+        Launcher LaunchHome(int more = 0)
         {
-            var device = Path.Combine(Path.GetTempPath(), "elvafen-test-" + Guid.NewGuid().ToString("N"));
-            var dcim = Directory.CreateDirectory(Path.Combine(device, "storage", "DCIM")).FullName;
+            var dcim = Directory.CreateDirectory(Path.Combine(_device, "storage", "DCIM")).FullName;
             var sizes = new[] { (320, 240), (300, 200), (200, 200), (40, 30) }.Concat(Enumerable.Repeat((100, 80), more)).ToArray();
             for (var i = 0; i < sizes.Length; i++)
             {
@@ -44,11 +47,11 @@ namespace ElvaFen.Tests.Jobs
                     File.WriteAllBytes(Path.Combine(dcim, $"{i:00}.jpg"), jpeg.Take(2).Concat(exif).Concat(jpeg.Skip(2)).ToArray());
                 }
             }
-            Launcher.Launch(device);
+            Launcher.Launch(_device);
             var preference = new Preference();
             preference.Initialize(new ContextService());
             preference.SetString("RecentLaunchVersion", new ElvaFen.Droid.Models.AppInfo.AppInfo().GetVersionName());
-            return Launcher.Launch(device);
+            return Launcher.Launch(_device);
         }
 
         static LayoutPreviewViewModel Preview(Launcher app) => (LayoutPreviewViewModel)((LayoutPreviewPage)app.CurrentPage).ViewModel;
