@@ -292,6 +292,16 @@ namespace ElvaFen.AndroidHost
                         text.AppendLine("  - " + string.Join(" ", Names(cell)));
                     }
                 }
+                else if (element is FFImageLoading.Forms.CachedImage image && image.CacheKeyFactory?.GetKey(image.Source, image.BindingContext) is string key)
+                {
+                    // The image as it was loaded, from the cache it was stored in under its key.
+                    var data = FFImageLoading.ImageService.Instance.LoadStream(_ => System.Threading.Tasks.Task.FromResult<System.IO.Stream>(null)).CacheKey(key)
+                        .LoadAsync(System.Threading.CancellationToken.None).Result;
+                    using (var codec = data == null ? null : SkiaSharp.SKCodec.Create(new System.IO.MemoryStream(data)))
+                    {
+                        text.AppendLine(codec == null ? "  Image: not loaded" : $"  Image: {codec.EncodedFormat} {codec.Info.Width}x{codec.Info.Height}");
+                    }
+                }
                 else if (element is ElvaFen.Forms.Views.Controls.GridView.GridView grid && Xamarin.Forms.Platform.Android.Platform.GetRenderer(grid) is ViewGroup renderer && renderer.ChildCount > 0)
                 {
                     var cells = Views(renderer.GetChildAt(0)).OfType<ElvaFen.Droid.Views.Controls.GridView.GridNativeCellLayout>().ToList();
