@@ -185,7 +185,7 @@ namespace Android.App
         public int Which { get; }
     }
 
-    /// <summary>A dialog on the device's screen (Device.Current.Dialogs while showing).</summary>
+    /// <summary>A dialog on the device's screen (Device.Current.Dialogs while showing; ShownDialogs once shown).</summary>
     public class Dialog : Java.Lang.Object
     {
         public Dialog(Context context)
@@ -203,6 +203,7 @@ namespace Android.App
             if (!IsShowing)
             {
                 Device.Current.Dialogs.Add(this);
+                Device.Current.ShownDialogs.Add(this);
             }
         }
 

@@ -1,5 +1,6 @@
 // Stand-in of Xamarin.Forms' Android platform (Xamarin.Forms.Platform.Android.dll, which needs Mono.Android): only
-// what ElvaFen.Droid calls and what Xamarin.Forms Core needs to run. Forms.Init sets Device.PlatformServices
+// what ElvaFen.Droid calls and what Xamarin.Forms Core needs to run, plus Platform.GetRenderer (real API), through
+// which the host reaches the native view of an element to tap it. Forms.Init sets Device.PlatformServices
 // (RuntimePlatform "Android", the main thread of Android.StandIn.MainThread), registers the assemblies'
 // [assembly: ...] attributes (Registrar.RegisterAll) and answers page alerts and action sheets from
 // StandInDevice.Current.Answers (accept when empty), recording each in StandInDevice.Current.Alerts. LoadApplication shows the
@@ -215,6 +216,23 @@ namespace Xamarin.Forms.Platform.Android
     {
         VisualElement Element { get; }
         void SetElement(VisualElement element);
+    }
+
+    public static class Platform
+    {
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, IVisualElementRenderer> Renderers = new System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+
+        /// <summary>The renderer of the element while it is on screen; null when it has none.</summary>
+        public static IVisualElementRenderer GetRenderer(VisualElement element) => Renderers.TryGetValue(element, out var renderer) ? renderer : null;
+
+        internal static void SetRenderer(VisualElement element, IVisualElementRenderer renderer)
+        {
+            Renderers.Remove(element);
+            if (renderer != null)
+            {
+                Renderers.Add(element, renderer);
+            }
+        }
     }
 
     public abstract class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup, IVisualElementRenderer where TElement : VisualElement
@@ -448,6 +466,7 @@ namespace Xamarin.Forms.Platform.Android
                     {
                         var renderer = (IVisualElementRenderer)Activator.CreateInstance(type, _context);
                         _renderers[element] = renderer;
+                        Platform.SetRenderer(visual, renderer);
                         renderer.SetElement(visual);
                     }
                 }
@@ -483,6 +502,7 @@ namespace Xamarin.Forms.Platform.Android
             if (_renderers.TryGetValue(element, out var renderer))
             {
                 _renderers.Remove(element);
+                Platform.SetRenderer((VisualElement)element, null);
                 renderer.Dispose();
             }
         }

@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using ElvaFen.Forms.Common;
 using ElvaFen.Forms.Models.FileAccess;
-using ElvaFen.Forms.Models.PrintHistory;
 using ElvaFen.Models.Common;
 using ElvaFen.Models.Permission;
 using ElvaFen.Models.Preference;
@@ -28,6 +27,8 @@ namespace ElvaFen.Tests.Forms
         /// <summary>Applied before each test: the Droid tests' launches set the stand-in platform and the app's services.</summary>
         public static void Init()
         {
+            // The launches made the app's singletons (e.g. the print history) on their devices.
+            ElvaFen.AndroidHost.Launcher.NewProcess();
             Device.PlatformServices = new PlatformServices();
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new Services());
             DependencyService.RegisterSingleton<IPreference>(new Services());
@@ -35,8 +36,6 @@ namespace ElvaFen.Tests.Forms
             DependencyService.RegisterSingleton<IContextService>(new Services());
             DependencyService.RegisterSingleton<IUIInfo>(new Services());
             DependencyService.RegisterSingleton<IPathEx>(new Services());
-            // The history service keeps the folders of the first IPathEx it met (a launched app's device).
-            typeof(PrintHistoryService).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         class Services : ISystemResourcesProvider, IPreference, IPermissions, IContextService, IUIInfo, IPathEx
