@@ -197,7 +197,7 @@ namespace ElvaFen.AndroidHost
         {
             var toolbar = Activity.FindViewById<ViewGroup>(ResourceTable.Id("Id", "toolbar"));
             var button = toolbar?.Visibility != ViewStates.Visible ? null : Views(toolbar).OfType<Android.Widget.Button>()
-                .FirstOrDefault(b => b.Visibility == ViewStates.Visible && (b.Text == name || ResourceTable.Name("Id", b.Id) == name));
+                .FirstOrDefault(b => b.Visibility == ViewStates.Visible && (b.Text == name || b.ContentDescription == name || ResourceTable.Name("Id", b.Id) == name));
             if (button != null)
             {
                 Run(() => button.PerformClick());

@@ -16,6 +16,7 @@ using ElvaFen.Forms.ViewModels.Pages;
 using ElvaFen.Forms.ViewModels.Pages.Information;
 using ElvaFen.Forms.Views.Controls.GridView;
 using ElvaFen.Forms.Views.Pages;
+using ElvaFen.Forms.Views.Effects;
 using ElvaFen.Forms.Views.Pages.Information;
 using ElvaFen.Models.Common;
 using ElvaFen.Models.Layout;
@@ -33,63 +34,41 @@ namespace ElvaFen.Tests.Jobs
     /// its own device.
     /// </summary>
     [Collection("Device")]
-    public class AppJobsTests
+    public class AppJobsTests : IDisposable
     {
-        /// <summary>
-        /// The test host keeps some of the thread pool's few threads (one a core) blocked, so the app's background
-        /// work would wait for the pool to grow; on the phone it starts at once.
-        /// </summary>
-        static AppJobsTests() => ThreadPool.SetMinThreads(8, 8);
+        readonly string _device = Path.Combine(Path.GetTempPath(), "elvafen-test-" + Guid.NewGuid().ToString("N"));
 
-        static string NewDevice() => Path.Combine(Path.GetTempPath(), "elvafen-test-" + Guid.NewGuid().ToString("N"));
+        public void Dispose() => Directory.Delete(_device, true);
 
-        /// <summary>A launch in a new process: the app's static state starts afresh, as it does on the phone.</summary>
+        /// <summary>A launch in a new process, where Home has not yet checked for a new version.</summary>
         static Launcher Launch(string device)
         {
             typeof(HomeViewModel).GetField("_isFirstLaunch", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-            typeof(PrintHistoryService).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             return Launcher.Launch(device);
         }
 
-        /// <summary>The first launch on a new device, the EULA agreed and the introduction skipped: Home.</summary>
-        static Launcher Home(string device = null)
+        /// <summary>The first launch on the device, the EULA agreed and the introduction skipped: Home.</summary>
+        Launcher Home()
         {
-            var app = Launch(device ?? NewDevice());
-            Tap(app, "I Understand and Agree");
-            Tap(app, "Skip");
+            var app = Launch(_device);
+            app.Tap("I Understand and Agree");
+            app.Tap("Skip");
             Assert.IsType<HomePage>(app.CurrentPage);
             return app;
         }
 
-        static bool Shown(Element element) => element == null || element is Page || (((VisualElement)element).IsVisible && Shown(element.Parent));
+        static bool Shown(Element element) => element is Page || (((VisualElement)element).IsVisible && Shown(element.Parent));
 
         static IEnumerable<T> OnScreen<T>(Launcher app) where T : VisualElement => app.CurrentPage.Descendants().OfType<T>().Where(Shown);
 
-        static void Tap(Launcher app, string button) => app.Run(OnScreen<Button>(app).Single(b => b.Text == button).SendClicked);
-
-        static void TapRow(Launcher app, string title)
-        {
-            var list = OnScreen<ListView>(app).Single();
-            var row = list.ItemsSource.Cast<CellItem>().ToList().FindIndex(i => i.Title == title);
-            app.Run(() => list.NotifyRowTapped(row, null));
-        }
-
-        static void TapGesture(Launcher app, View view, int taps = 1) =>
-            app.Run(() => view.GestureRecognizers.OfType<TapGestureRecognizer>().Single(g => g.NumberOfTapsRequired == taps).SendTapped(view));
-
-        static Image Arrow(Launcher app, string side) => OnScreen<Image>(app).SingleOrDefault(i => (i.Source as FileImageSource)?.File == $"ic_preview_{side}_nml.png");
-
         static void Menu(Launcher app, string row)
         {
-            app.Tap("ctl_navigation_right_text_button");
-            TapRow(app, row);
+            app.Tap("Menu");
+            app.Tap(row);
         }
 
-        /// <summary>
-        /// The device's photos printed with the category's settings as Layout Preview's print stores them: each
-        /// page rendered by PrintImageRenderer on the device's canvas and added to the history with the settings.
-        /// </summary>
-        static void Print(Launcher app, LayoutCategory category, params byte[] shades)
+        /// <summary>Grey photos of the given shades in the device's storage.</summary>
+        static void Photos(Launcher app, params byte[] shades)
         {
             foreach (var shade in shades)
             {
@@ -97,33 +76,43 @@ namespace ElvaFen.Tests.Jobs
                 {
                     bitmap.Erase(new SKColor(shade, shade, shade));
                     using (var data = SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Jpeg, 90))
-                    File.WriteAllBytes(Path.Combine(app.Device.StorageDir, $"photo-{shade}.jpg"), data.ToArray());
+                    {
+                        File.WriteAllBytes(Path.Combine(app.Device.Folder, "storage", $"photo-{shade}.jpg"), data.ToArray());
+                    }
                 }
-            }
-            var photos = DependencyService.Get<ILocalPhotoProvider>().Query(null, CancellationToken.None).ToList();
-            var settings = new PrintSettings(category);
-            var renderer = new PrintImageRenderer(settings.Attributes, DependencyService.Get<ICanvasCreator>());
-            renderer.SetImageList(shades.Select(shade => photos.Single(p => p.Path.EndsWith($"-{shade}.jpg"))).ToList());
-            PrintHistoryService.Instance.PrintSettingAttributes = settings.Attributes;
-            for (var page = 0; page < renderer.GetPageCount(); page++)
-            {
-                using (var stream = new MemoryStream())
-                {
-                    renderer.Render(stream, page, new PrintImageOption(), CancellationToken.None);
-                    stream.Seek(0, SeekOrigin.Begin);
-                    PrintHistoryService.Instance.AddHistoryImage(stream);
-                }
-                Thread.Sleep(20);   // history entries are named by the time, to the hundredth of a second
             }
         }
 
-        /// <summary>The grey of the printed page's middle, which is its photo's.</summary>
-        static int Shade(HistoryImage page)
+        /// <summary>From Home: the photos of those shades printed with the Single layout, one page each in this order; back at Home.</summary>
+        static void Print(Launcher app, params byte[] shades)
         {
-            using (var bitmap = SKBitmap.Decode(page.Path))
+            Photos(app, shades);
+            app.Tap("Single");
+            app.Tap("Select Photos");
+            var photos = ((PhotoSelectViewModel)((PhotoSelectPage)app.CurrentPage).ViewModel).Photos.ToList();
+            foreach (var shade in shades)
+            {
+                app.TapPhoto(photos.FindIndex(p => p.Path.EndsWith($"-{shade}.jpg")));
+            }
+            app.Tap("OK");
+            app.Tap("Print");
+            app.Back();
+            Assert.IsType<HomePage>(app.CurrentPage);
+        }
+
+        /// <summary>The grey of a printed page's middle, which is its photo's.</summary>
+        static int Shade(string page)
+        {
+            using (var bitmap = SKBitmap.Decode(page))
             {
                 return bitmap.GetPixel(bitmap.Width / 2, bitmap.Height / 2).Red / 40 * 40;
             }
+        }
+
+        static string[] Pages(Launcher app, string folder)
+        {
+            var path = Path.Combine(app.Device.Folder, "data", "files", ".Print", folder);
+            return Directory.Exists(path) ? Directory.GetFiles(path, "*.jpg") : new string[0];
         }
 
         static void InstallPrintingApp(Launcher app)
@@ -138,54 +127,54 @@ namespace ElvaFen.Tests.Jobs
         [Fact]
         public void Start_EulaAgreeMakesHomeTheRootForLaterLaunches_DisagreeFinishes()
         {
-            var device = NewDevice();
-            var app = Launch(device);
+            var app = Launch(_device);
             Assert.IsType<EulaPage>(app.CurrentPage);
             Assert.False(BackShown(app));
 
-            Tap(app, "I Understand and Agree");
+            app.Tap("I Understand and Agree");
             Assert.IsType<HomePage>(app.CurrentPage.Navigation.NavigationStack[0]);
 
-            app = Launch(device);
+            app = Launch(_device);
             Assert.IsType<HomePage>(app.CurrentPage);
             Assert.False(BackShown(app));
 
-            app = Launch(NewDevice());
-            Tap(app, "I Disagree");
+            Directory.Delete(_device, true);
+            app = Launch(_device);
+            app.Tap("I Disagree");
             Assert.True(app.IsFinishing);
         }
 
         [Fact]
         public void Introduction_FirstHomeOpensItWithTheBackKeyOff_ArrowsStopAtTheEnds_SkipStartAndTheMenuOpenAndCloseIt()
         {
-            var app = Launch(NewDevice());
-            Tap(app, "I Understand and Agree");
+            var app = Launch(_device);
+            app.Tap("I Understand and Agree");
             Assert.IsType<AppDescriptionPage>(app.CurrentPage);
             Assert.DoesNotContain("Toolbar:", app.Screen());
             app.Back();
             Assert.IsType<AppDescriptionPage>(app.CurrentPage);
 
             var intro = (AppDescriptionViewModel)app.CurrentPage.BindingContext;
-            Assert.Null(Arrow(app, "left"));
-            TapGesture(app, Arrow(app, "right"));
-            TapGesture(app, Arrow(app, "right"));
+            Assert.Throws<InvalidOperationException>(() => app.Tap("ic_preview_left_nml.png"));
+            app.Tap("ic_preview_right_nml.png");
+            app.Tap("ic_preview_right_nml.png");
             Assert.Contains(intro.Items[2].Description, app.Screen());
-            Assert.Null(Arrow(app, "right"));
+            Assert.Throws<InvalidOperationException>(() => app.Tap("ic_preview_right_nml.png"));
             app.Run(() => intro.NextPage.Execute(null));
             Assert.Equal(2, intro.Position);
-            Assert.DoesNotContain(OnScreen<Button>(app), b => b.Text == "Skip");
-            TapGesture(app, Arrow(app, "left"));
-            TapGesture(app, Arrow(app, "left"));
+            Assert.Throws<InvalidOperationException>(() => app.Tap("Skip"));
+            app.Tap("ic_preview_left_nml.png");
+            app.Tap("ic_preview_left_nml.png");
             Assert.Contains(intro.Items[0].Description, app.Screen());
 
-            TapGesture(app, Arrow(app, "right"));
-            TapGesture(app, Arrow(app, "right"));
-            Tap(app, "Start");
+            app.Tap("ic_preview_right_nml.png");
+            app.Tap("ic_preview_right_nml.png");
+            app.Tap("Start");
             Assert.IsType<HomePage>(app.CurrentPage);
 
             Menu(app, "How to Use");
             Assert.IsType<AppDescriptionPage>(app.CurrentPage);
-            Tap(app, "Skip");
+            app.Tap("Skip");
             Assert.IsType<InfomationMenuPage>(app.CurrentPage);
         }
 
@@ -198,13 +187,14 @@ namespace ElvaFen.Tests.Jobs
             Assert.Equal(new[] { "Single", "N-up", "Bookmark", "Shuffle", "Combination", "Seal" }, tiles.Select(t => t.FindByName<Label>("TitleLabel").Text));
             Assert.Equal("Make a collage of 2, 4, or 8 prints.", tiles[1].FindByName<Label>("DescriptionLabel").Text);
 
-            var touch = tiles[4].Children.OfType<Image>().Single(i => ElvaFen.Forms.Views.Effects.Controls.GetTouchUpInsideCommand(i) != null);
+            // Two taps before the first push has finished.
+            var touch = tiles[4].Children.OfType<Image>().Single(i => Controls.GetTouchUpInsideCommand(i) != null);
             app.Run(() =>
             {
                 foreach (var tap in new[] { 1, 2 })
                 {
-                    ElvaFen.Forms.Views.Effects.Controls.GetTouchDownCommand(touch).Execute(null);
-                    ElvaFen.Forms.Views.Effects.Controls.GetTouchUpInsideCommand(touch).Execute(null);
+                    Controls.GetTouchDownCommand(touch).Execute(null);
+                    Controls.GetTouchUpInsideCommand(touch).Execute(null);
                 }
             });
             Assert.IsType<LayoutPreviewPage>(app.CurrentPage);
@@ -212,7 +202,7 @@ namespace ElvaFen.Tests.Jobs
             Assert.Equal(2, app.CurrentPage.Navigation.NavigationStack.Count);
 
             app.Back();
-            app.Tap("ctl_navigation_right_text_button");
+            app.Tap("Menu");
             Assert.IsType<InfomationMenuPage>(app.CurrentPage);
         }
 
@@ -220,7 +210,7 @@ namespace ElvaFen.Tests.Jobs
         public void InformationMenu_EachRowOpensItsPage()
         {
             var app = Home();
-            app.Tap("ctl_navigation_right_text_button");
+            app.Tap("Menu");
             var rows = new Dictionary<string, Type>
             {
                 { "About", typeof(AppInfoPage) }, { "How to Use", typeof(AppDescriptionPage) },
@@ -228,7 +218,7 @@ namespace ElvaFen.Tests.Jobs
             };
             foreach (var row in rows)
             {
-                TapRow(app, row.Key);
+                app.Tap(row.Key);
                 Assert.IsType(row.Value, app.CurrentPage);
                 app.Back();
                 Assert.IsType<InfomationMenuPage>(app.CurrentPage);
@@ -244,12 +234,13 @@ namespace ElvaFen.Tests.Jobs
             XNamespace android = "http://schemas.android.com/apk/res/android";
             var version = OnScreen<Label>(app).Single(l => l.GestureRecognizers.Count > 0);
             Assert.Equal("Version " + manifest.Attribute(android + "versionName").Value, version.Text);
-            TapGesture(app, version, 2);
+            void DoubleTap() => app.Run(() => ((TapGestureRecognizer)version.GestureRecognizers.Single(g => ((TapGestureRecognizer)g).NumberOfTapsRequired == 2)).SendTapped(version));
+            DoubleTap();
             Assert.Equal("Build " + manifest.Attribute(android + "versionCode").Value, version.Text);
-            TapGesture(app, version, 2);
+            DoubleTap();
             Assert.StartsWith("Version ", version.Text);
 
-            TapRow(app, "Licences of third-party software");
+            app.Tap("Licences of third-party software");
             Assert.IsType<LicencePage>(app.CurrentPage);
             using (var licence = new StreamReader(typeof(App).Assembly.GetManifestResourceStream("ElvaFen.Forms.Resources.Licence.Licence.txt")))
             {
@@ -258,72 +249,85 @@ namespace ElvaFen.Tests.Jobs
         }
 
         [Fact]
-        public void AppSetting_SaveHistorySwitchIsKept_DeleteAllAsksThenEmptiesTheHistory()
+        public void AppSetting_SaveHistorySwitchIsKeptAndDecidesWhereAPrintGoes_DeleteAllAsksThenEmptiesTheHistory()
         {
-            var device = NewDevice();
-            var app = Home(device);
+            var app = Home();
+            InstallPrintingApp(app);
+            Print(app, 40);
+            Assert.Single(Pages(app, "History"));
             Menu(app, "Application Setting");
             var saveHistory = ((ITemplatedItemsView<Cell>)OnScreen<ListView>(app).Single()).TemplatedItems.OfType<SwitchCell>().Single();
             Assert.True(saveHistory.On);
             app.Run(() => saveHistory.On = false);
 
-            app = Launch(device);
+            app = Launch(_device);
             Menu(app, "Application Setting");
             Assert.False(((ITemplatedItemsView<Cell>)OnScreen<ListView>(app).Single()).TemplatedItems.OfType<SwitchCell>().Single().On);
+            app.Back();
+            app.Back();
+            Print(app, 200);
+            Assert.Single(Pages(app, "History"));
+            Assert.Equal(200, Shade(Pages(app, "TmpHistory").Single()));
 
-            Print(app, LayoutCategory.Single, 40, 120);
+            Menu(app, "Application Setting");
+            var alerts = app.Device.Alerts.Count;
             app.Device.Answers.Enqueue("No");
-            TapRow(app, "Delete All Print History");
+            app.Tap("Delete All Print History");
             Assert.Equal("Are you sure you want to delete printing history?", app.Device.Alerts.Last().Message);
-            Assert.Equal(2, PrintHistoryService.Instance.EnumHistoryImages().Count());
+            Assert.Single(Pages(app, "History"));
             app.Device.Answers.Enqueue("Yes");
-            TapRow(app, "Delete All Print History");
-            Assert.Empty(PrintHistoryService.Instance.EnumHistoryImages());
+            app.Tap("Delete All Print History");
+            Assert.Empty(Pages(app, "History"));
+            Assert.Empty(Pages(app, "TmpHistory"));
 
-            app.Tap("ctl_navigation_back");
-            TapRow(app, "Print History");
+            app.Back();
+            app.Tap("Print History");
             Assert.Contains("No Print History", app.Screen());
-            Assert.Equal(2, app.Device.Alerts.Count);
+            Assert.Equal(alerts + 2, app.Device.Alerts.Count);
         }
 
         [Fact]
         public void PrintHistory_NewestFirst_ATapPreviews_CloseAndBackCloseThePreview_ReprintHintsChecksMovesAndSends()
         {
             var app = Home();
-            Print(app, LayoutCategory.Single, 40, 120, 200);
+            InstallPrintingApp(app);
+            Print(app, 40, 120, 200);
+            File.WriteAllLines(app.Device.StatePath, File.ReadAllLines(app.Device.StatePath).Where(l => !l.StartsWith("installed ")));
             Menu(app, "Print History");
             var history = (PrintHistoryViewModel)app.CurrentPage.BindingContext;
-            Assert.Equal(new[] { 200, 120, 40 }, history.HistoryImages.Select(Shade));
+            Assert.Equal(new[] { 200, 120, 40 }, history.HistoryImages.Select(i => Shade(i.Path)));
 
-            var grid = OnScreen<GridView>(app).Single();
             var preview = app.CurrentPage.FindByName<PreviewView>("HistoryPreviewView");
-            void Open(int cell) => app.Run(() => grid.InvokeItemSelectedEvent(grid, history.HistoryImages.ElementAt(cell), cell));
-            Open(2);
+            app.TapPhoto(2);
             Assert.True(preview.IsVisible);
             Assert.Contains("[Preview/Reprint]", app.Screen());
-            Tap(app, "Close");
+            app.Tap("Close");
             Assert.False(preview.IsVisible);
-            Open(2);
+            app.TapPhoto(2);
             app.Back();
             Assert.IsType<PrintHistoryPage>(app.CurrentPage);
             Assert.False(preview.IsVisible);
 
-            Open(2);
+            // The printing app is gone: the paper hint, then the install question.
+            var alerts = app.Device.Alerts.Count;
+            var intents = app.Device.Intents.Count;
+            app.TapPhoto(2);
             app.Device.Answers.Enqueue("OK");
             app.Device.Answers.Enqueue("No");
-            Tap(app, "Preview/Reprint");
-            Assert.Contains("Set the printer to feed a 100 x 148mm card continuously.", app.Device.Alerts[0].Message);
-            Assert.Equal(string.Format(LocalizeStrings.ms_Install_App_CPIS, LocalizeStrings.gl_App_Name), app.Device.Alerts[1].Message);
-            Assert.Empty(app.Device.Intents);
+            app.Tap("Preview/Reprint");
+            Assert.Contains("Set the printer to feed a 100 x 148mm card continuously.", app.Device.Alerts[alerts].Message);
+            Assert.Equal(string.Format(LocalizeStrings.ms_Install_App_CPIS, LocalizeStrings.gl_App_Name), app.Device.Alerts[alerts + 1].Message);
+            Assert.Equal(intents, app.Device.Intents.Count);
 
             InstallPrintingApp(app);
-            Open(2);
-            Tap(app, "Preview/Reprint");
+            app.TapPhoto(2);
+            app.Tap("Preview/Reprint");
             var newest = PrintHistoryService.Instance.EnumHistoryImages().ToList();
-            Assert.Equal(new[] { 40, 200, 120 }, newest.Select(Shade));
-            var intent = System.Text.Json.JsonDocument.Parse(app.Device.Intents.Single()).RootElement;
+            Assert.Equal(new[] { 40, 200, 120 }, newest.Select(i => Shade(i.Path)));
+            Assert.Equal(intents + 1, app.Device.Intents.Count);
+            var intent = System.Text.Json.JsonDocument.Parse(app.Device.Intents.Last()).RootElement;
             Assert.Equal("android.intent.action.SEND_MULTIPLE", intent.GetProperty("action").GetString());
-            Assert.EndsWith("/" + Path.GetFileName(newest[0].Path), intent.GetProperty("streams").EnumerateArray().Single().GetString());
+            Assert.Equal("content://SPLProvider/history/" + Path.GetFileName(newest[0].Path), intent.GetProperty("streams").EnumerateArray().Single().GetString());
             Assert.False(preview.IsVisible);
         }
 
@@ -331,13 +335,14 @@ namespace ElvaFen.Tests.Jobs
         public void SleepAndResume_ReachThePageOnTopAndItsViewModel()
         {
             var app = Home();
-            Menu(app, "Print History");
-            Assert.Contains("No Print History", app.Screen());
+            Photos(app, 40);
+            app.Tap("Single");
+            app.Tap("Select Photos");
+            Assert.Contains("Grid: 1 cells", app.Screen());
             app.Sleep();
-            Print(app, LayoutCategory.Single, 80);
+            Photos(app, 120);
             app.Resume();
-            Assert.DoesNotContain("No Print History", app.Screen());
-            Assert.Single(((PrintHistoryViewModel)app.CurrentPage.BindingContext).HistoryImages);
+            Assert.Contains("Grid: 2 cells", app.Screen());
         }
     }
 }
