@@ -259,7 +259,7 @@ namespace ElvaFen.AndroidHost
 
         /// <summary>The texts, automation ids and image file names that the element and what is in it show.</summary>
         static IEnumerable<string> Names(Element element) => new[] { element }.Concat(element.Descendants()).Concat((element as ViewCell)?.View?.Descendants().Prepend(((ViewCell)element).View) ?? Enumerable.Empty<Element>())
-            .SelectMany(e => new[] { (e as Label)?.Text, (e as Button)?.Text, (e as TextCell)?.Text, ElvaFen.Forms.Views.Effects.Automation.GetId(e), ((e as Image)?.Source as FileImageSource)?.File })
+            .SelectMany(e => new[] { (e as Label)?.Text, (e as Button)?.Text, (e as TextCell)?.Text, (e as SwitchCell)?.Text, ElvaFen.Forms.Views.Effects.Automation.GetId(e), ((e as Image)?.Source as FileImageSource)?.File })
             .Where(n => !string.IsNullOrEmpty(n));
 
         public string Screen()
@@ -289,7 +289,7 @@ namespace ElvaFen.AndroidHost
                 {
                     foreach (var cell in list.TemplatedItems)
                     {
-                        text.AppendLine("  - " + string.Join(" ", Names(cell)));
+                        text.AppendLine("  - " + string.Join(" ", Names(cell)) + (cell is SwitchCell switchCell ? (switchCell.On ? " (on)" : " (off)") : ""));
                     }
                 }
                 else if (element is FFImageLoading.Forms.CachedImage image && image.CacheKeyFactory?.GetKey(image.Source, image.BindingContext) is string key)
