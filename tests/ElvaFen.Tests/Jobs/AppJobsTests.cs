@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Xml.Linq;
 using ElvaFen.AndroidHost;
 using ElvaFen.Forms;
-using ElvaFen.Forms.Models.CellItem;
-using ElvaFen.Forms.Models.Photo;
 using ElvaFen.Forms.Models.Layout;
 using ElvaFen.Forms.Models.PrintHistory;
 using ElvaFen.Forms.Resources.Localize;
@@ -18,9 +15,6 @@ using ElvaFen.Forms.Views.Controls.GridView;
 using ElvaFen.Forms.Views.Pages;
 using ElvaFen.Forms.Views.Effects;
 using ElvaFen.Forms.Views.Pages.Information;
-using ElvaFen.Models.Common;
-using ElvaFen.Models.Layout;
-using ElvaFen.Models.PrintCapabilities;
 using ElvaFen.Models.PrintSettings;
 using SkiaSharp;
 using Xamarin.Forms;
@@ -105,7 +99,7 @@ namespace ElvaFen.Tests.Jobs
         {
             using (var bitmap = SKBitmap.Decode(page))
             {
-                return bitmap.GetPixel(bitmap.Width / 2, bitmap.Height / 2).Red / 40 * 40;
+                return (int)Math.Round(bitmap.GetPixel(bitmap.Width / 2, bitmap.Height / 2).Red / 40.0) * 40;
             }
         }
 
@@ -256,13 +250,12 @@ namespace ElvaFen.Tests.Jobs
             Print(app, 40);
             Assert.Single(Pages(app, "History"));
             Menu(app, "Application Setting");
-            var saveHistory = ((ITemplatedItemsView<Cell>)OnScreen<ListView>(app).Single()).TemplatedItems.OfType<SwitchCell>().Single();
-            Assert.True(saveHistory.On);
-            app.Run(() => saveHistory.On = false);
+            Assert.Contains("Save Print History (on)", app.Screen());
+            app.Tap("Save Print History");
 
             app = Launch(_device);
             Menu(app, "Application Setting");
-            Assert.False(((ITemplatedItemsView<Cell>)OnScreen<ListView>(app).Single()).TemplatedItems.OfType<SwitchCell>().Single().On);
+            Assert.Contains("Save Print History (off)", app.Screen());
             app.Back();
             app.Back();
             Print(app, 200);
