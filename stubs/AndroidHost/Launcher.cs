@@ -13,7 +13,7 @@
 //
 // Public API, for tests and checks that act as a user:
 //   var app = Launcher.Launch(deviceFolder);   // a new process's launch of the app on that device (null: ELVAFEN_DEVICE)
-//   Launcher.NewProcess()   the app's singletons unmade, as a new process finds them (Launch does it first)
+//   Launcher.NewProcess()   the app's static fields as a new process finds them (Launch does it first)
 //   app.Device          the device: Answers (queue the button texts that answer the coming alerts and action sheets;
 //                       the first button when empty), Alerts (every alert shown), Dialogs (progress dialogs on
 //                       screen), ShownDialogs (every dialog shown), Intents (the started-intent log),
@@ -126,26 +126,39 @@ namespace ElvaFen.AndroidHost
         }
 
         /// <summary>
+        /// Each static field of the app as it was before the app first ran in this process.
+        /// </summary>
+        static readonly Dictionary<FieldInfo, object> FirstValues = new Dictionary<FieldInfo, object>();
+
+        /// <summary>
+        /// What the app finds in a new process: every static field of the app as it was before the app first ran
+        /// (e.g. Home's first-launch flag), so none of its singletons is made yet (the photo selection, the print
+        /// history and its folders, the permission requests).
+        /// </summary>
+        public static void NewProcess()
+        {
+            foreach (var field in new[] { "ElvaFen.Droid", "ElvaFen.Forms", "ElvaFen.Models" }.Select(Assembly.Load)
+                .SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .Where(f => !f.IsInitOnly && !f.IsLiteral))
+            {
+                if (FirstValues.TryGetValue(field, out var value))
+                {
+                    field.SetValue(null, value);
+                }
+                else
+                {
+                    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(field.DeclaringType.TypeHandle);
+                    FirstValues.Add(field, field.FieldType == field.DeclaringType ? null : field.GetValue(null));
+                }
+            }
+        }
+
+        /// <summary>
         /// Runs the action on the main thread, then waits until the app is idle: its main thread quiet, no work
         /// waiting for a thread, and nothing on screen saying that it is busy (a progress dialog, a running activity
         /// indicator).
         /// </summary>
-        /// <summary>
-        /// What the app finds in a new process: none of its singletons made yet (the static field of a class that holds
-        /// its one instance, e.g. the photo selection, the print history and its folders, the permission requests).
-        /// </summary>
-        public static void NewProcess()
-        {
-            var app = new[] { "ElvaFen.Droid", "ElvaFen.Forms", "ElvaFen.Models" };
-            foreach (var field in AppDomain.CurrentDomain.GetAssemblies().Where(a => app.Contains(a.GetName().Name))
-                .SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters)
-                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                .Where(f => f.FieldType == f.DeclaringType && !f.IsInitOnly && !f.IsLiteral))
-            {
-                field.SetValue(null, null);
-            }
-        }
-
         public void Run(Action action)
         {
             MainThread.Instance.Run(action);

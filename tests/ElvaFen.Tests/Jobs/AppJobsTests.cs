@@ -34,17 +34,10 @@ namespace ElvaFen.Tests.Jobs
 
         public void Dispose() => Directory.Delete(_device, true);
 
-        /// <summary>A launch in a new process, where Home has not yet checked for a new version.</summary>
-        static Launcher Launch(string device)
-        {
-            typeof(HomeViewModel).GetField("_isFirstLaunch", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-            return Launcher.Launch(device);
-        }
-
         /// <summary>The first launch on the device, the EULA agreed and the introduction skipped: Home.</summary>
         Launcher Home()
         {
-            var app = Launch(_device);
+            var app = Launcher.Launch(_device);
             app.Tap("I Understand and Agree");
             app.Tap("Skip");
             Assert.IsType<HomePage>(app.CurrentPage);
@@ -121,19 +114,19 @@ namespace ElvaFen.Tests.Jobs
         [Fact]
         public void Start_EulaAgreeMakesHomeTheRootForLaterLaunches_DisagreeFinishes()
         {
-            var app = Launch(_device);
+            var app = Launcher.Launch(_device);
             Assert.IsType<EulaPage>(app.CurrentPage);
             Assert.False(BackShown(app));
 
             app.Tap("I Understand and Agree");
             Assert.IsType<HomePage>(app.CurrentPage.Navigation.NavigationStack[0]);
 
-            app = Launch(_device);
+            app = Launcher.Launch(_device);
             Assert.IsType<HomePage>(app.CurrentPage);
             Assert.False(BackShown(app));
 
             Directory.Delete(_device, true);
-            app = Launch(_device);
+            app = Launcher.Launch(_device);
             app.Tap("I Disagree");
             Assert.True(app.IsFinishing);
         }
@@ -141,7 +134,7 @@ namespace ElvaFen.Tests.Jobs
         [Fact]
         public void Introduction_FirstHomeOpensItWithTheBackKeyOff_ArrowsStopAtTheEnds_SkipStartAndTheMenuOpenAndCloseIt()
         {
-            var app = Launch(_device);
+            var app = Launcher.Launch(_device);
             app.Tap("I Understand and Agree");
             Assert.IsType<AppDescriptionPage>(app.CurrentPage);
             Assert.DoesNotContain("Toolbar:", app.Screen());
@@ -253,7 +246,7 @@ namespace ElvaFen.Tests.Jobs
             Assert.Contains("Save Print History (on)", app.Screen());
             app.Tap("Save Print History");
 
-            app = Launch(_device);
+            app = Launcher.Launch(_device);
             Menu(app, "Application Setting");
             Assert.Contains("Save Print History (off)", app.Screen());
             app.Back();
