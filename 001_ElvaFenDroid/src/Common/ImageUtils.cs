@@ -116,7 +116,7 @@ namespace ElvaFen.Droid.Common
         {
             if (targetWidth <= 0 || targetHeight <= 0 || sourceWidth <= 0 || sourceHeight <= 0)
             {
-                throw new System.ArgumentException(nameof(ImageUtils) + "." + nameof(CalcBoundingScale));
+                throw new System.ArgumentException(nameof(ImageUtils) + "." + nameof(CalcInnerScale));
             }
             var targetSizeW = isSwapSizeDirenction ? sourceHeight : sourceWidth;
             var targetSizeH = isSwapSizeDirenction ? sourceWidth : sourceHeight;

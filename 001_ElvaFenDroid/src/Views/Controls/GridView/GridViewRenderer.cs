@@ -88,14 +88,13 @@ namespace ElvaFen.Droid.Views.Controls.GridView
                     }
 
                     // Control is still null at this point, because SetNativeControl comes after,
-                    // so this scroll has no effect at creation; the ItemsSource change handler is
-                    // what scrolls.
+                    // so the new view itself is scrolled.
                     if (Element.IsScrollToBottom)
                     {
                         var count = _adapter.ItemCount;
                         if (count > 0)
                         {
-                            Control?.ScrollToPosition(count - 1);
+                            nativeView.ScrollToPosition(count - 1);
                         }
                     }
 

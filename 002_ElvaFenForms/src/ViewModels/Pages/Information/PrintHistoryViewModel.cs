@@ -359,7 +359,7 @@ namespace ElvaFen.Forms.ViewModels.Pages.Information
                     {
                         throw new Exception();
                     }
-                    linkManager.OpenCPIS(images.ToArray());
+                    linkManager.OpenCPIS(images.ToArray(), cancelTokenSource.Token);
 
                 });
 
