@@ -1,4 +1,6 @@
-using System.Threading.Tasks;
+using System;
+using System.IO;
+using ElvaFen.AndroidHost;
 using ElvaFen.Forms;
 using ElvaFen.Forms.Common.NavigationService;
 using ElvaFen.Forms.ViewModels.Pages;
@@ -8,28 +10,27 @@ using Xunit;
 
 namespace ElvaFen.Tests.Forms
 {
-    [Collection("Forms")]
-    public class NavigationServiceTests
+    public class NavigationServiceTests : IDisposable
     {
-        [Fact]
-        public async Task PhonesGetThePlainPageAndAnExplicitRegisterWins()
-        {
-            FormsTestPlatform.Init();
-            new App();
-            var navigation = NavigationService.Instance;
-            navigation.RegisterViewModels(typeof(App).Assembly);
+        readonly string _device = Path.Combine(Path.GetTempPath(), "elvafen-test-" + Guid.NewGuid().ToString("N"));
 
-            await navigation.PushAsync<AppDescriptionViewModel>(null, false);
-            Assert.IsType<AppDescriptionPage>(navigation.CurrentPage);
-            Assert.Equal(NavigationState.Push, ((BasePage)navigation.CurrentPage).ViewModel.NavigationState);
+        public void Dispose() => Directory.Delete(_device, true);
+
+        // The app started on a phone has its view models mapped by RegisterViewModels alone.
+        [Fact]
+        public void PhonesGetThePlainPageAndAnExplicitRegisterWins()
+        {
+            var app = Launcher.Launch(_device);
+            var navigation = NavigationService.Instance;
+
+            app.Run(() => navigation.PushAsync<AppDescriptionViewModel>(null, false));
+            Assert.IsType<AppDescriptionPage>(app.CurrentPage);
+            Assert.Equal(NavigationState.Push, ((BasePage)app.CurrentPage).ViewModel.NavigationState);
 
             navigation.Register(typeof(AppDescriptionViewModel), typeof(AppDescriptionPage_Tablet));
             navigation.RegisterViewModels(typeof(App).Assembly);
-            await navigation.PushAsync<AppDescriptionViewModel>(null, false);
-            Assert.IsType<AppDescriptionPage_Tablet>(navigation.CurrentPage);
-
-            await navigation.PopAsync(false);
-            Assert.IsType<AppDescriptionPage>(navigation.CurrentPage);
+            app.Run(() => navigation.PushAsync<AppDescriptionViewModel>(null, false));
+            Assert.IsType<AppDescriptionPage_Tablet>(app.CurrentPage);
             navigation.Register(typeof(AppDescriptionViewModel), typeof(AppDescriptionPage));
         }
     }

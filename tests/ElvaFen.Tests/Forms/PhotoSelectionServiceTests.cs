@@ -11,7 +11,6 @@ using static ElvaFen.Forms.Models.Photo.PhotoSelectionService.CheckResult;
 
 namespace ElvaFen.Tests.Forms
 {
-    [Collection("Forms")]
     public class PhotoSelectionServiceTests
     {
         class Photo : IPhoto

@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using ElvaFen.AndroidHost;
 using ElvaFen.Forms.Models.PrintHistory;
 using ElvaFen.Models.Common;
 using ElvaFen.Models.Layout;
@@ -10,15 +12,18 @@ using Xunit;
 
 namespace ElvaFen.Tests.Forms
 {
-    [Collection("Forms")]
-    public class PrintHistoryServiceTests
+    public class PrintHistoryServiceTests : IDisposable
     {
+        readonly string _device = Path.Combine(Path.GetTempPath(), "elvafen-test-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose() => Directory.Delete(_device, true);
+
         static IEnumerable<byte> Pages(IEnumerable<HistoryImage> images) => images.Select(i => File.ReadAllBytes(i.Path)[0]);
 
         [Fact]
         public void HistoryIsNewestFirstDropsTheOldestMovesReprintsToNewestAndSurvivesAnEmptiedFolder()
         {
-            FormsTestPlatform.Init();
+            Launcher.Launch(_device);
             var service = PrintHistoryService.Instance;
             service.PrintSettingAttributes = new Dictionary<AttributeKey, string>
             {
@@ -41,7 +46,6 @@ namespace ElvaFen.Tests.Forms
 
             service.RemoveOld(2);
             Assert.Empty(service.EnumHistoryImages());
-            Directory.Delete(FormsTestPlatform.Root, true);
         }
     }
 }
