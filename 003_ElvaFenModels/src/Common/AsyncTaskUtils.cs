@@ -32,7 +32,10 @@ namespace ElvaFen.Models.Common
             // Cancelling the caller's token also cancels this task's own source. The registration
             // is disposed after completion.
             var cancellationTokenRegistration = optionToken.Register(cancellationTokenSource.Cancel);
-            _tokenSources.Add(cancellationTokenSource);
+            lock (_tokenSources)
+            {
+                _tokenSources.Add(cancellationTokenSource);
+            }
             var token = cancellationTokenSource.Token;
             // The token is passed both to the delegate and to StartNew. If it is cancelled before
             // the task starts, the task ends Canceled without running the delegate.
@@ -43,7 +46,11 @@ namespace ElvaFen.Models.Common
             {
                 if (input is Tuple<CancellationTokenSource, CancellationTokenRegistration> c)
                 {
-                    _tokenSources.Remove(c.Item1);
+                    // Removed under the lock before disposal, so CancelTask never cancels a disposed source.
+                    lock (_tokenSources)
+                    {
+                        _tokenSources.Remove(c.Item1);
+                    }
                     c.Item2.Dispose();
                     c.Item1.Dispose();
                 }
@@ -56,10 +63,14 @@ namespace ElvaFen.Models.Common
         /// </summary>
         public void CancelTask()
         {
-            DebugLog.Info(this, $"Cancel Task Count={_tokenSources.Count}");
-            foreach (var tokenSource in _tokenSources)
+            lock (_tokenSources)
             {
-                tokenSource.Cancel();
+                DebugLog.Info(this, $"Cancel Task Count={_tokenSources.Count}");
+                // A copy is enumerated, so a task started from a cancellation callback does not break the loop.
+                foreach (var tokenSource in _tokenSources.ToArray())
+                {
+                    tokenSource.Cancel();
+                }
             }
         }
     }

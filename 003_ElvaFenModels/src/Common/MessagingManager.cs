@@ -50,7 +50,8 @@ namespace ElvaFen.Models.Common
 
         /// <summary>
         /// The predicate filters which live views receive arg. Collected views are skipped without
-        /// calling the predicate.
+        /// calling the predicate. The actions are taken before any runs, so an action may add or
+        /// remove listeners; those take effect from the next Notify.
         /// </summary>
         public void Notify(TArg arg, Func<TView, bool> predict)
         {
@@ -62,7 +63,7 @@ namespace ElvaFen.Models.Common
                     return pair.Value;
                 }
                 return null;
-            }).Where(value => value != null))
+            }).Where(value => value != null).ToList())
             {
                 action(arg);
             }

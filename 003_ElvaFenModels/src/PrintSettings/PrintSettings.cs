@@ -74,6 +74,8 @@ namespace ElvaFen.Models.PrintSettings
 
         /// <summary>
         /// Repeats the base Crop value, although the capability list never offers Crop for Shuffle.
+        /// The Shuffle layouter ignores it, and the preview stores this default under the one
+        /// FittingMethod preference of all categories, so Inside here would turn their Crop off.
         /// </summary>
         private readonly IReadOnlyDictionary<AttributeKey, string> ShuffleDefaultSettingDiff = new Dictionary<AttributeKey, string>
         {
@@ -194,7 +196,8 @@ namespace ElvaFen.Models.PrintSettings
 
             foreach (var key in keys)
             {
-                var value = diff[key];
+                string value;
+                diff.TryGetValue(key, out value);
 
                 if (value == null)
                 {

@@ -98,6 +98,13 @@ namespace ElvaFen.Tests.Models
             Assert.Equal(new[] { "img" + (imageCount - 1) }, renderer.EnumPageLayoutImages(1).Select(i => i.Id));
         }
 
+        // Layout data without a photo (none set, or the photo has gone) still gives its text.
+        [Fact]
+        public void LayoutDataTextWithoutAPhoto()
+        {
+            Assert.StartsWith("Image=(Id=), BoundRect=(0, 0, 0, 0)", new ImageLayoutData().ToString());
+        }
+
         // Shuffle scatters up to 8 photos a page, each wholly inside the page in either orientation, and a reshuffle moves them.
         [Theory]
         [InlineData(LayoutOrientation.Portrait)]

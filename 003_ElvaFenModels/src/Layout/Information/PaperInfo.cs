@@ -81,12 +81,14 @@ namespace ElvaFen.Models.Layout.Information
             if (_paperInfos == null)
             {
                 var paperInfoFile = JSonUtils.DeserializeFromResourceFile<PaperInfoFile>("ElvaFen.Models.Resources.Papers.paper.json");
-                _paperInfos = new Dictionary<Models.PrintCapabilities.PaperType, PaperInfo>();
+                var paperInfos = new Dictionary<Models.PrintCapabilities.PaperType, PaperInfo>();
                 foreach (var paperInfo in paperInfoFile.Papers)
                 {
                     // A duplicate paper_type in the JSON throws ArgumentException here.
-                    _paperInfos.Add(paperInfo.PaperType, paperInfo);
+                    paperInfos.Add(paperInfo.PaperType, paperInfo);
                 }
+                // Published only when filled, so a concurrent first call never reads it half-filled.
+                _paperInfos = paperInfos;
             }
             // Throws KeyNotFoundException for a paper type that is not in the resource, including
             // PaperType.None unless it is listed.

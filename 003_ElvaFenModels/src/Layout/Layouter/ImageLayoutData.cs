@@ -90,8 +90,8 @@ namespace ElvaFen.Models.Layout.Layouter
         public override string ToString()
         {
             System.Func<RectangleF, string> rect2str = r => $"({r.X}, {r.Y}, {r.Width}, {r.Height})";
-            // This reads Image.Id directly, so it throws if the photo has already been collected.
-            return $"{nameof(Image)}=(Id={Image.Id}), {nameof(BoundRect)}={rect2str(BoundRect)}, {nameof(ClipRect)}={rect2str(ClipRect)}, {nameof(DotMaskRect)}={rect2str(DotMaskRect)}, {nameof(Angle)}={Angle}";
+            // The Id is left empty when there is no photo, or it has already been collected.
+            return $"{nameof(Image)}=(Id={Image?.Id}), {nameof(BoundRect)}={rect2str(BoundRect)}, {nameof(ClipRect)}={rect2str(ClipRect)}, {nameof(DotMaskRect)}={rect2str(DotMaskRect)}, {nameof(Angle)}={Angle}";
         }
     }
 }
