@@ -113,7 +113,9 @@ namespace Android.Graphics
         }
 
         /// <summary>Reads the drawable file the app's res/ folder has for the id.</summary>
-        public static Bitmap DecodeResource(Resources res, int id) => DecodeFile(ResourceTable.File("Drawable", ResourceTable.Name("Drawable", id)), null);
+        public static Bitmap DecodeResource(Resources res, int id) => DecodeResource(res, id, null);
+
+        public static Bitmap DecodeResource(Resources res, int id, Options opts) => DecodeFile(ResourceTable.File("Drawable", ResourceTable.Name("Drawable", id)), opts);
 
         static Bitmap Decode(SKCodec codec, Options opts)
         {

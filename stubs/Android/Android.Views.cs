@@ -31,14 +31,24 @@ namespace Android.Views
 
     public sealed class MotionEvent : Java.Lang.Object
     {
-        MotionEvent(MotionEventActions action)
+        readonly float _x;
+        readonly float _y;
+
+        MotionEvent(MotionEventActions action, float x, float y)
         {
             Action = action;
+            _x = x;
+            _y = y;
         }
 
         public MotionEventActions Action { get; }
 
-        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action);
+        /// <summary>Where the touch is, relative to the view's left and top.</summary>
+        public float GetX() => _x;
+
+        public float GetY() => _y;
+
+        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
     }
 
     public class View : Java.Lang.Object
@@ -54,6 +64,9 @@ namespace Android.Views
         public Context Context { get; }
         public int Id { get; set; }
         public bool Selected { get; set; }
+        public bool Clickable { get; set; }
+        public int Width { get; internal set; }
+        public int Height { get; internal set; }
         public ViewStates Visibility { get; set; }
         public ViewGroup Parent { get; internal set; }
         public Drawable Background { get; private set; }
@@ -231,6 +244,7 @@ namespace Android.Widget
     {
         public Button(Context context) : base(context)
         {
+            Clickable = true;
         }
     }
 

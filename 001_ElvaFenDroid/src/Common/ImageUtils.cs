@@ -144,7 +144,7 @@ namespace ElvaFen.Droid.Common
                 }
                 else
                 {
-                    using (var affineImg = CreateAffineBitmap(source, matrix, true, cancelToken))
+                    using (var affineImg = CreateAffineBitmap(source, matrix, filter, cancelToken))
                     {
                         success = affineImg?.Compress(Bitmap.CompressFormat.Jpeg, 100, stream) ?? false;
                     }
@@ -176,8 +176,7 @@ namespace ElvaFen.Droid.Common
                 var resId = GetImageResourceId(idString);
                 if (resId != null)
                 {
-                    // Decoded with default options; the options argument is not applied here.
-                    return BitmapFactory.DecodeResource(Application.Context.Resources, resId.Value);
+                    return BitmapFactory.DecodeResource(Application.Context.Resources, resId.Value, options);
                 }
                 return null;
             }, cancelToken);

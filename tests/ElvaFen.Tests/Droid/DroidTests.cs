@@ -76,6 +76,22 @@ namespace ElvaFen.Tests.Droid
         }
 
         [Fact]
+        public void ImageUtils_DecodeResource_HonoursTheOptions()
+        {
+            Launcher.Launch(NewDevice());
+            using (var options = new Android.Graphics.BitmapFactory.Options { InSampleSize = 2 })
+            using (var bitmap = ImageUtils.DecodeResourceIdString("img_preview_tmpimage_1", options, CancellationToken.None))
+            {
+                Assert.Equal(new[] { 60, 80 }, new[] { bitmap.Width, bitmap.Height });
+            }
+            using (var bounds = new Android.Graphics.BitmapFactory.Options { InJustDecodeBounds = true })
+            {
+                Assert.Null(ImageUtils.DecodeResourceIdString("img_preview_tmpimage_1", bounds, CancellationToken.None));
+                Assert.Equal(new[] { 120, 160 }, new[] { bounds.OutWidth, bounds.OutHeight });
+            }
+        }
+
+        [Fact]
         public void Photo_ExifRotate90_PreviewIsUpright()
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".jpg");

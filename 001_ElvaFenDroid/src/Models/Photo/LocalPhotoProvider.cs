@@ -54,8 +54,8 @@ namespace ElvaFen.Droid.Models.Photo
             using (CancellationSignal cancelSignal = new CancellationSignal())
             {
                 // Links the .NET token to the Android signal so cancelling also aborts the content
-                // provider query.
-                cancelToken.Register(() => cancelSignal?.Cancel());
+                // provider query; the link is undone when the query ends.
+                var registration = cancelToken.Register(() => cancelSignal?.Cancel());
 
                 ICursor cursor = null;
 
@@ -88,6 +88,7 @@ namespace ElvaFen.Droid.Models.Photo
                 }
                 finally
                 {
+                    registration.Dispose();
                     if (cursor != null)
                     {
                         cursor.Close();

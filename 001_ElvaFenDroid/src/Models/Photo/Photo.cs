@@ -166,10 +166,11 @@ namespace ElvaFen.Droid.Models.Photo
             lock (_thisLock)
             {
                 // ExifMatrixを取得
-                var exifMatrix = GetCorrectExifMatrix(Orientation);
-
-                // データを加工して生成
-                return LoadImageStream(targetSize, true, exifMatrix, CancellationToken.None);
+                using (var exifMatrix = GetCorrectExifMatrix(Orientation))
+                {
+                    // データを加工して生成
+                    return LoadImageStream(targetSize, true, exifMatrix, CancellationToken.None);
+                }
             }
         }
 

@@ -27,6 +27,9 @@ namespace ElvaFen.Droid.Views.Effects
     public class ControlEffect
         : PlatformEffect
     {
+        // The one Touch handler this effect has added to its control, until it is detached.
+        private EventHandler<Android.Views.View.TouchEventArgs> _touchHandler;
+
         /// <summary>
         /// Every failure is logged and swallowed, so a bad resource name leaves the control
         /// unstyled instead of crashing the page.
@@ -64,6 +67,18 @@ namespace ElvaFen.Droid.Views.Effects
 
         protected override void OnDetached()
         {
+            try
+            {
+                if (_touchHandler != null && Control != null)
+                {
+                    Control.Touch -= _touchHandler;
+                }
+                _touchHandler = null;
+            }
+            catch (Exception ex)
+            {
+                DebugLog.Error(this, ex);
+            }
         }
 
         /// <summary>
@@ -124,39 +139,48 @@ namespace ElvaFen.Droid.Views.Effects
         }
 
         /// <summary>
-        /// The Touch handler is only attached if at least one command is set when this runs, so
-        /// setting a command later re-enters here and adds another handler on top of the existing
-        /// one.
+        /// The Touch handler is only attached if at least one command is set when this runs, and
+        /// only once, so setting a command later re-enters here and adds no other handler.
         /// </summary>
         private void UpdateTouchCommand(Android.Views.View view)
         {
             var touchDownCommand = Controls.GetTouchDownCommand(Element);
             var touchUpInsideCommand = Controls.GetTouchUpInsideCommand(Element);
             var touchUpOutsideCommand = Controls.GetTouchUpOutsideCommand(Element);
-            if (touchDownCommand != null
+            if (_touchHandler == null
+                && (touchDownCommand != null
                 || touchUpInsideCommand != null
-                || touchUpOutsideCommand != null)
+                || touchUpOutsideCommand != null))
             {
                 // The handler reads the commands again when it fires, so a command set to null
                 // after wiring is simply skipped.
-                view.Touch += (object sender, Android.Views.View.TouchEventArgs args) =>
+                _touchHandler = (object sender, Android.Views.View.TouchEventArgs args) =>
                 {
-                    // Up is reported as "inside" without any hit test; only Cancel or Outside
-                    // count as "outside".
+                    // A clickable view (a button) still handles the touch itself, for its pressed
+                    // state and click; any other view keeps the touch here, so that its up or
+                    // cancel arrives.
+                    args.Handled = !view.Clickable;
+
+                    // Up is "inside" only when lifted over the view; Up elsewhere, Cancel or
+                    // Outside count as "outside".
                     if (args.Event.Action == MotionEventActions.Down)
                     {
                         TouchDown();
                     }
-                    else if (args.Event.Action == MotionEventActions.Up)
+                    else if (args.Event.Action == MotionEventActions.Up
+                            && args.Event.GetX() >= 0 && args.Event.GetX() < view.Width
+                            && args.Event.GetY() >= 0 && args.Event.GetY() < view.Height)
                     {
                         TouchUpInside();
                     }
-                    else if (args.Event.Action == MotionEventActions.Cancel
+                    else if (args.Event.Action == MotionEventActions.Up
+                            || args.Event.Action == MotionEventActions.Cancel
                             || args.Event.Action == MotionEventActions.Outside)
                     {
                         TouchUpOutside();
                     }
                 };
+                view.Touch += _touchHandler;
             }
         }
 
@@ -305,6 +329,7 @@ namespace ElvaFen.Droid.Views.Effects
             }
 
             UpdateImageBackGround(image);
+            UpdateHilighted(image);
         }
 
         private void UpdateImageStyle(PropertyChangedEventArgs args)

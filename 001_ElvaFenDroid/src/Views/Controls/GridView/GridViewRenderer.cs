@@ -28,6 +28,7 @@ namespace ElvaFen.Droid.Views.Controls.GridView
 
         GridNativeViewAdapter _adapter;
         bool _disposed;
+        System.Type _listenerType;
 
         #endregion // Member Variants
 
@@ -61,7 +62,7 @@ namespace ElvaFen.Droid.Views.Controls.GridView
                     nativeView.SetAdapter(_adapter);
 
                     // AddListener
-                    var type = Element.ItemsSource?.GetType();
+                    var type = _listenerType = Element.ItemsSource?.GetType();
                     if (type == typeof(System.Collections.ObjectModel.ObservableCollection<IPhoto>))
                     {
                         PhotoSelectionService.Instance.AddListener(this,
@@ -105,8 +106,8 @@ namespace ElvaFen.Droid.Views.Controls.GridView
         }
 
         /// <summary>
-        /// Listener removal repeats the type check done at registration, so that only the service
-        /// that was subscribed gets unsubscribed.
+        /// Listener removal repeats the type check done at registration, on the type seen then, so
+        /// that the service that was subscribed gets unsubscribed even if ItemsSource has changed.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -118,7 +119,7 @@ namespace ElvaFen.Droid.Views.Controls.GridView
             if (disposing)
             {
                 // RemoveListener
-                var type = Element.ItemsSource?.GetType();
+                var type = _listenerType;
                 if (type == typeof(System.Collections.ObjectModel.ObservableCollection<IPhoto>))
                 {
                     PhotoSelectionService.Instance.RemoveListener(this);
@@ -151,9 +152,9 @@ namespace ElvaFen.Droid.Views.Controls.GridView
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         _adapter?.NotifyDataSetChanged();
-                        if (Element.IsScrollToBottom)
+                        if (Element?.IsScrollToBottom == true)
                         {
-                            var count = _adapter.ItemCount;
+                            var count = _adapter?.ItemCount ?? 0;
                             if (count > 0)
                             {
                                 Control?.ScrollToPosition(count - 1);
