@@ -173,9 +173,12 @@ namespace ElvaFen.Tests.Jobs
             Assert.Equal(PrintSettings.GetCategoryList(), tiles.Select(t => ((LayoutCategoryItem)t.BindingContext).Settings.Category));
             Assert.Equal(new[] { "Single", "N-up", "Bookmark", "Shuffle", "Combination", "Seal" }, tiles.Select(t => t.FindByName<Label>("TitleLabel").Text));
             Assert.Equal("Make a collage of 2, 4, or 8 prints.", tiles[1].FindByName<Label>("DescriptionLabel").Text);
+            Assert.Equal(new[] { "single", "nup", "bookmark", "shuffle", "combination", "seal" }.Select(c => "ctl_home_layout_" + c),
+                tiles.Select(t => ((LayoutCategoryItem)t.BindingContext).AutomationId));
 
             // Two taps before the first push has finished.
             var touch = tiles[4].Children.OfType<Image>().Single(i => Controls.GetTouchUpInsideCommand(i) != null);
+            Assert.Single(touch.Effects);
             app.Run(() =>
             {
                 foreach (var tap in new[] { 1, 2 })
@@ -313,8 +316,16 @@ namespace ElvaFen.Tests.Jobs
             Assert.Equal(intents + 1, app.Device.Intents.Count);
             var intent = System.Text.Json.JsonDocument.Parse(app.Device.Intents.Last()).RootElement;
             Assert.Equal("android.intent.action.SEND_MULTIPLE", intent.GetProperty("action").GetString());
+            Assert.Equal(Android.Content.ActivityFlags.GrantReadUriPermission | Android.Content.ActivityFlags.MultipleTask, (Android.Content.ActivityFlags)intent.GetProperty("flags").GetInt32());
             Assert.Equal("content://SPLProvider/history/" + Path.GetFileName(newest[0].Path), intent.GetProperty("streams").EnumerateArray().Single().GetString());
             Assert.False(preview.IsVisible);
+
+            // An entry whose settings name no paper: the unknown-error alert, nothing sent.
+            File.WriteAllText(history.HistoryImages.First().JSONPath, "{}");
+            app.TapPhoto(0);
+            app.Tap("Preview/Reprint");
+            Assert.Equal(LocalizeStrings.ms_Unknown_Error, app.Device.Alerts.Last().Message);
+            Assert.Equal(intents + 1, app.Device.Intents.Count);
         }
 
         [Fact]
@@ -327,6 +338,19 @@ namespace ElvaFen.Tests.Jobs
             Assert.Contains("Grid: 1 cells", app.Screen());
             app.Sleep();
             Photos(app, 120);
+            app.Resume();
+            Assert.Contains("Grid: 2 cells", app.Screen());
+
+            // To the background while the photos load, and back.
+            app.Tap("Cancel");
+            Xamarin.Forms.Application.Current.PageAppearing += (sender, page) =>
+            {
+                if (page is PhotoSelectPage)
+                {
+                    app.Sleep();
+                }
+            };
+            app.Tap("Select Photos");
             app.Resume();
             Assert.Contains("Grid: 2 cells", app.Screen());
         }

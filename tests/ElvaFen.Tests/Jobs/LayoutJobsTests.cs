@@ -187,8 +187,11 @@ namespace ElvaFen.Tests.Jobs
             Assert.Equal(4, select.Photos.Count());
             Assert.Contains("Grid: 4 cells", app.Screen());
 
+            var offMainThread = 0;
+            select.PropertyChanged += (sender, e) => offMainThread += e.PropertyName == nameof(select.SelectedPhotosCount) && !Android.StandIn.MainThread.Instance.IsCurrent ? 1 : 0;
             app.TapPhoto(0);
             Assert.Contains("Grid: 4 cells, checked 0", app.Screen());
+            Assert.Equal(0, offMainThread);
             Assert.Equal("1 / 400", select.SelectedPhotosCountText);
             app.TapPhoto(0);
             Assert.Empty(temp);
@@ -232,6 +235,15 @@ namespace ElvaFen.Tests.Jobs
             app.Tap(album);
             Assert.Equal(album, app.CurrentPage.Title);
             Assert.Equal(4, ((PhotoSelectViewModel)((PhotoSelectPage)app.CurrentPage).ViewModel).Photos.Count());
+
+            // A photo that no longer loads sets the preview's error image; the next photo that loads hides it.
+            var error = app.CurrentPage.Descendants().OfType<PreviewView>().Single().FindByName<Image>("ErrorImage");
+            File.WriteAllBytes(((PhotoSelectViewModel)((PhotoSelectPage)app.CurrentPage).ViewModel).Photos.ElementAt(0).Path, new byte[100]);
+            app.LongPressPhoto(0);
+            Assert.True(error.IsVisible);
+            app.LongPressPhoto(1);
+            Assert.Contains("[Close]", app.Screen());
+            Assert.False(error.IsVisible);
         }
 
         [Fact]

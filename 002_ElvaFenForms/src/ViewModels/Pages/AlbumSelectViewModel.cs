@@ -137,10 +137,17 @@ namespace ElvaFen.Forms.ViewModels.Pages
 
             // Albums are loaded again each time the page appears, so returning from the photo page
             // shows current album contents.
-            Albums = await _taskUtils.RunTaskAsync((CancellationToken cancelToken) => 
+            try
             {
-                return _photoProvider.EnumAlbums(cancelToken);
-            });
+                Albums = await _taskUtils.RunTaskAsync((CancellationToken cancelToken) => 
+                {
+                    return _photoProvider.EnumAlbums(cancelToken);
+                });
+            }
+            catch (OperationCanceledException)
+            {
+                // A load cancelled by OnSleep or OnDisappearing keeps the list as it was; OnResume loads it again.
+            }
 
             // Set after the album load finishes, so the count reflects photos picked on the photo
             // page that writes to TempSelectedPhotos.
@@ -166,10 +173,17 @@ namespace ElvaFen.Forms.ViewModels.Pages
         {
             base.OnResume();
 
-            Albums = await _taskUtils.RunTaskAsync((CancellationToken cancelToken) =>
+            try
             {
-                return  _photoProvider.EnumAlbums(cancelToken);
-            });
+                Albums = await _taskUtils.RunTaskAsync((CancellationToken cancelToken) =>
+                {
+                    return  _photoProvider.EnumAlbums(cancelToken);
+                });
+            }
+            catch (OperationCanceledException)
+            {
+                // A load cancelled by OnSleep or OnDisappearing keeps the list as it was; OnResume loads it again.
+            }
         }
 
         #endregion Lifecycle.

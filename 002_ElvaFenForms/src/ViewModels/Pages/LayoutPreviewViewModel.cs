@@ -754,7 +754,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
                     task.ContinueWith(t =>
                     {
                         try {
-                            if (t.IsCompleted) DebugLog.Info(this, "RenderPreviewPage SUCCESS");
+                            if (t.Status == TaskStatus.RanToCompletion) DebugLog.Info(this, "RenderPreviewPage SUCCESS");
                             if (t.IsCanceled) DebugLog.Info(this, "RenderPreviewPage CANCEL");
                             // A failed render is checked for photos that no longer exist. If any
                             // is missing, the selection is cleared and the preview rebuilt with

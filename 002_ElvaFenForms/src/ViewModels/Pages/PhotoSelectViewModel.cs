@@ -172,14 +172,21 @@ namespace ElvaFen.Forms.ViewModels.Pages
             base.OnAppearing();
 
             //Retrieve the local photo list according to the source. Wait until it is read.
-            Photos = await _taskUtils.RunTaskAsync((cancelToken) =>
+            try
             {
-                var photos = _photoProvider.Query(_targetSource, cancelToken);
-                // Count() enumerates the query result, and the returned sequence is enumerated
-                // again when it is bound.
-                IsDisplayNoPhotoLabel = (photos.Count() <= 0) ? true : false;
-                return photos;
-            });
+                Photos = await _taskUtils.RunTaskAsync((cancelToken) =>
+                {
+                    var photos = _photoProvider.Query(_targetSource, cancelToken);
+                    // Count() enumerates the query result, and the returned sequence is enumerated
+                    // again when it is bound; a cancelled or failed query gives null, and no photos.
+                    IsDisplayNoPhotoLabel = ((photos?.Count() ?? 0) <= 0) ? true : false;
+                    return photos;
+                });
+            }
+            catch (OperationCanceledException)
+            {
+                // A load cancelled by OnSleep or OnDisappearing keeps the list as it was; OnResume loads it again.
+            }
         }
         public override void OnDisappearing()
         {
@@ -219,12 +226,19 @@ namespace ElvaFen.Forms.ViewModels.Pages
         public override async void OnResume()
         {
             base.OnResume();
-            Photos = await _taskUtils.RunTaskAsync((cancelToken) =>
+            try
             {
-                var photos = _photoProvider.Query(_targetSource, cancelToken);
-                IsDisplayNoPhotoLabel = (photos.Count() <= 0) ? true : false;
-                return photos;
-            });
+                Photos = await _taskUtils.RunTaskAsync((cancelToken) =>
+                {
+                    var photos = _photoProvider.Query(_targetSource, cancelToken);
+                    IsDisplayNoPhotoLabel = ((photos?.Count() ?? 0) <= 0) ? true : false;
+                    return photos;
+                });
+            }
+            catch (OperationCanceledException)
+            {
+                // A load cancelled by OnSleep or OnDisappearing keeps the list as it was; OnResume loads it again.
+            }
         }
 
         private async Task OnSingleTappedItem(int position)
@@ -248,9 +262,9 @@ namespace ElvaFen.Forms.ViewModels.Pages
             {
                 return;
             }
-            // The selection change runs off the UI thread, and the bound properties and the shared
-            // collection are updated from there.
-            await Task.Run(() =>
+            // The selection change runs on the UI thread, one tap after another, since the bound
+            // properties and the shared collection are updated from there.
+            await Device.InvokeOnMainThreadAsync(() =>
             {
                 var tempSelectedPhotos = PhotoSelectionService.Instance.TempSelectedPhotos;
                 // Photos are matched by Id rather than by reference, so another instance of the

@@ -1,4 +1,5 @@
 using Xamarin.Forms;
+using System.Linq;
 using System.Windows.Input;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -9,7 +10,7 @@ namespace ElvaFen.Forms.Views.Effects
 {
 	/// <summary>
 	/// Attached properties for Forms elements. Every property with a change handler adds a
-	/// ControlEffect to the element when its value changes. Handlers run only on a change from the
+	/// ControlEffect to the element when its value changes and it has none yet. Handlers run only on a change from the
 	/// current value, so an element left at its defaults gets no effect at all.
 	/// </summary>
 	public static class Controls
@@ -287,9 +288,10 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null)
         return;
 
-      // Runs on every change, so each change appends another ControlEffect; no handler here
+      // Runs on every change, but an element gets one ControlEffect only; no handler here
       // removes one.
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       // newValue is already stored; Forms raises no change for an equal value, so this set does
       // not re-enter the handler.
       SetTouchDownCommand(view, (ICommand)newValue);
@@ -301,7 +303,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null)
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetTouchUpOutsideCommand(view, (ICommand)newValue);
     }
     private static void OnChangedTouchUpInside(BindableObject bindableView,
@@ -312,7 +315,8 @@ namespace ElvaFen.Forms.Views.Effects
         return;
 
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetTouchUpInsideCommand(view, (ICommand)newValue);
     }
     // 新イベントピン
@@ -325,7 +329,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button || bindableView is Image))
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetBackGroundImageName(view, (string)newValue);
     }
     private static void OnChangedHilightBackGroundImageName(BindableObject bindableView,
@@ -335,7 +340,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button || bindableView is Image))
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetHilightBackGroundImageName(view, (string)newValue);
     }
     private static void OnChangedHilighted(BindableObject bindableView,
@@ -345,7 +351,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button || bindableView is Image))
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetHilighted(view, (bool)newValue);
     }
     private static void OnChangedDisableBackGroundImageName(BindableObject bindableView,
@@ -356,7 +363,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button))
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetDisableBackGroundImageName(view, (string)newValue);
     }
     private static void OnChangedShowImageShadow(BindableObject bindableView,
@@ -367,7 +375,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is View))
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetShowImageShadow(view, (bool)newValue);
     }
 
@@ -379,7 +388,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button))
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetButtonTextColor(view, (Color)newValue);
     }
 
@@ -390,7 +400,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button))
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetButtonContentEdgeInsets(view, (Thickness)newValue);
     }
 
@@ -401,7 +412,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button))
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetButtonHilightTextColor(view, (Color)newValue);
     }
 
@@ -412,7 +424,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button))
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetButonDisableTextColor(view, (Color)newValue);
     }
     private static void OnChangedLabelMaxLines(BindableObject bindableView,
@@ -423,7 +436,8 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Label))
         return;
 
-      view.Effects.Add(new ControlEffect());
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
       SetLabelMaxLines(view, (int)newValue);
     }
   }

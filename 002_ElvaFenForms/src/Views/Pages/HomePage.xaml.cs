@@ -134,9 +134,8 @@ namespace ElvaFen.Forms.Views.Pages
                 return;
             }
 
-            // Only a page size change triggers the recalculation, so tiles added later by
-            // initLayoutGridChildren at the same page size keep their template sizing until the
-            // size changes.
+            // A page size change triggers the recalculation, and so do tiles added later by
+            // initLayoutGridChildren (it clears _width).
             if (width != _width || height != _height)
             {
                 _width = width;
@@ -253,6 +252,10 @@ namespace ElvaFen.Forms.Views.Pages
                     rowIndex++;
                 }
             }
+
+            // 既にレイアウト済みなら新しいタイルにも大きさを当てる
+            _width = 0;
+            ForceLayout();
         }
     }
 }

@@ -172,18 +172,25 @@ namespace ElvaFen.Forms.ViewModels.Pages.Information
 
             // The same load runs on resume; the returned list replaces HistoryImages only after
             // the task completes, while the empty label flag is set inside the task.
-            HistoryImages = await _taskUtils.RunTaskAsync(cancelToken =>
+            try
             {
-                var images = PrintHistoryService.Instance.EnumHistoryImages(cancelToken);
+                HistoryImages = await _taskUtils.RunTaskAsync(cancelToken =>
+                {
+                    var images = PrintHistoryService.Instance.EnumHistoryImages(cancelToken);
 
-                // Any() enumerates once and ToList() enumerates again, so the service's
-                // enumeration is walked twice.
-                IsDisplayNoHistoryLabel = !images.Any();
+                    // Any() enumerates once and ToList() enumerates again, so the service's
+                    // enumeration is walked twice.
+                    IsDisplayNoHistoryLabel = !images.Any();
 
-                // Materialised so that later ElementAt calls index a fixed list instead of
-                // re-running the enumeration.
-                return images.ToList();
-            });
+                    // Materialised so that later ElementAt calls index a fixed list instead of
+                    // re-running the enumeration.
+                    return images.ToList();
+                });
+            }
+            catch (OperationCanceledException)
+            {
+                // A load cancelled by OnSleep or OnDisappearing keeps the list as it was; OnResume loads it again.
+            }
         }
 
         /// <summary>
@@ -256,14 +263,21 @@ namespace ElvaFen.Forms.ViewModels.Pages.Information
         {
             base.OnResume();
             // Execute callback method.
-            HistoryImages = await _taskUtils.RunTaskAsync(cancelToken =>
+            try
             {
-                var images = PrintHistoryService.Instance.EnumHistoryImages(cancelToken);
+                HistoryImages = await _taskUtils.RunTaskAsync(cancelToken =>
+                {
+                    var images = PrintHistoryService.Instance.EnumHistoryImages(cancelToken);
 
-                IsDisplayNoHistoryLabel = !images.Any();
+                    IsDisplayNoHistoryLabel = !images.Any();
 
-                return images.ToList();
-            });
+                    return images.ToList();
+                });
+            }
+            catch (OperationCanceledException)
+            {
+                // A load cancelled by OnSleep or OnDisappearing keeps the list as it was; OnResume loads it again.
+            }
         }
 
         #endregion
@@ -309,12 +323,13 @@ namespace ElvaFen.Forms.ViewModels.Pages.Information
         /// </summary>
         private async void OnPreviewActionTapped(IBaseImage item)
         {
-            // Returns null when item is not a HistoryImage, which ends the tap with an exception
-            // before any dialog.
+            // Returns null when item is not a HistoryImage or its paper type is not handled, which
+            // ends the tap with the unknown-error alert before any other dialog.
             var paperTypeString = GetPaperTypeString(item as HistoryImage);
             if (paperTypeString == null)
             {
-                throw new Exception("Invalid HistoryImage.");
+                await NavigationService.Instance.DisplayAlertAsync(LocalizeStrings.ms_Unknown_Error, LocalizeStrings.gl_OK);
+                return;
             }
             await NavigationService.Instance.DisplayAlertAsync(
                     string.Format(paperTypeString, LocalizeStrings.ms_Confirm_Reprint_Paper),
@@ -344,7 +359,7 @@ namespace ElvaFen.Forms.ViewModels.Pages.Information
                 await Task.Run(() =>
                 {
                     PrintHistoryService.Instance.UpdateHistoryImage(item as HistoryImage);
-                }).ContinueWith(t =>
+                }, cancelTokenSource.Token).ContinueWith(t =>
                 {
                     // Rethrows the update's failure so ExceptionUtils can map it to the cancel,
                     // file IO or unknown alert.

@@ -149,7 +149,7 @@ namespace ElvaFen.Forms.Views.Controls.GridView
             }
             // Returning on the same image Id skips reloading and keeps the current preview,
             // including its buttons and the bar button state.
-            if ((oldValue as GridPreviewInfo)?.Image.Id == targetImage.Id)
+            if ((oldValue as GridPreviewInfo)?.Image?.Id == targetImage.Id)
             {
                 return;
             }
@@ -277,12 +277,16 @@ namespace ElvaFen.Forms.Views.Controls.GridView
             {
                 // End treating of Action button
                 PreviewActionButton.IsEnabled = true;
+                ErrorImage.IsVisible = false;
             });
         }
 
         void OnErrorPreviewCachedImage(Object sender, CachedImageEvents.ErrorEventArgs e)
         {
-            ErrorImage.IsVisible = true;
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                ErrorImage.IsVisible = true;
+            });
         }
 
         void InvokeCancelTappedEvent(object sender, EventArgs e)

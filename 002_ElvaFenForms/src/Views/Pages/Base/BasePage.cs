@@ -71,7 +71,7 @@ namespace ElvaFen.Forms.Views.Pages.Base
             set
             {
                 _barButtonItemVisible = value;
-                BarButtonItemVisibleChenge(this, new EventArgs());
+                BarButtonItemVisibleChenge?.Invoke(this, new EventArgs());
             }
         }
 
@@ -235,14 +235,14 @@ namespace ElvaFen.Forms.Views.Pages.Base
 			// The handler is copied to a local so that an unsubscribe between the read and the
 			// call cannot change it.
 			ProgressEventHandler showDelegate = ShowProgressDialogEvent;
-			showDelegate(this, new ProgressEventArgs(message, cancelDelegate));
+			showDelegate?.Invoke(this, new ProgressEventArgs(message, cancelDelegate));
         }
 
 		public void DissmissProgressDialog()
 		{
 			DebugLog.Start(this);
 			EventHandler dissmissDelegate = DismissProgressDialogEvent;
-			dissmissDelegate(this, new EventArgs());
+			dissmissDelegate?.Invoke(this, new EventArgs());
 		}
 
         public void OnBack()
