@@ -279,6 +279,16 @@ namespace ElvaFen.Forms.Views.Effects
     }
     // Label View用の「LabelMaxLines」カスタム ピン
 
+    /// <summary>
+    /// An element gets one ControlEffect, however many of these properties change; the
+    /// platform effect follows every property itself.
+    /// </summary>
+    private static void AddControlEffect(Element view)
+    {
+      if (!view.Effects.Any(e => e is ControlEffect))
+        view.Effects.Add(new ControlEffect());
+    }
+
     // 新イベントピン
     private static void OnChangedTouchDown(BindableObject bindableView,
                                 object oldValue, object newValue)
@@ -290,8 +300,7 @@ namespace ElvaFen.Forms.Views.Effects
 
       // Runs on every change, but an element gets one ControlEffect only; no handler here
       // removes one.
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       // newValue is already stored; Forms raises no change for an equal value, so this set does
       // not re-enter the handler.
       SetTouchDownCommand(view, (ICommand)newValue);
@@ -303,8 +312,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null)
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetTouchUpOutsideCommand(view, (ICommand)newValue);
     }
     private static void OnChangedTouchUpInside(BindableObject bindableView,
@@ -315,8 +323,7 @@ namespace ElvaFen.Forms.Views.Effects
         return;
 
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetTouchUpInsideCommand(view, (ICommand)newValue);
     }
     // 新イベントピン
@@ -329,8 +336,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button || bindableView is Image))
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetBackGroundImageName(view, (string)newValue);
     }
     private static void OnChangedHilightBackGroundImageName(BindableObject bindableView,
@@ -340,8 +346,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button || bindableView is Image))
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetHilightBackGroundImageName(view, (string)newValue);
     }
     private static void OnChangedHilighted(BindableObject bindableView,
@@ -351,8 +356,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button || bindableView is Image))
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetHilighted(view, (bool)newValue);
     }
     private static void OnChangedDisableBackGroundImageName(BindableObject bindableView,
@@ -363,8 +367,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button))
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetDisableBackGroundImageName(view, (string)newValue);
     }
     private static void OnChangedShowImageShadow(BindableObject bindableView,
@@ -375,8 +378,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is View))
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetShowImageShadow(view, (bool)newValue);
     }
 
@@ -388,8 +390,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button))
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetButtonTextColor(view, (Color)newValue);
     }
 
@@ -400,8 +401,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button))
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetButtonContentEdgeInsets(view, (Thickness)newValue);
     }
 
@@ -412,8 +412,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button))
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetButtonHilightTextColor(view, (Color)newValue);
     }
 
@@ -424,8 +423,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Button))
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetButonDisableTextColor(view, (Color)newValue);
     }
     private static void OnChangedLabelMaxLines(BindableObject bindableView,
@@ -436,8 +434,7 @@ namespace ElvaFen.Forms.Views.Effects
       if (bindableView == null || !(bindableView is Label))
         return;
 
-      if (!view.Effects.Any(e => e is ControlEffect))
-        view.Effects.Add(new ControlEffect());
+      AddControlEffect(view);
       SetLabelMaxLines(view, (int)newValue);
     }
   }
