@@ -202,12 +202,12 @@ namespace ElvaFen.Models.PrintCapabilities
         /// <returns>レイアウトカテゴリー一覧.</returns>
         public IEnumerable<LayoutCategory> GetLayoutCategories()
         {
-            var stringKeys = _cache.Keys.ToList();
+            var categories = _cache.Keys.ToList();
             // Sorting by enum value keeps the category order fixed, independent of dictionary
             // order.
-            stringKeys.Sort();
+            categories.Sort();
 
-            return stringKeys;
+            return categories;
         }
 
         /// <summary>
