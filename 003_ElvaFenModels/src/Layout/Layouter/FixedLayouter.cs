@@ -194,16 +194,16 @@ namespace ElvaFen.Models.Layout.Layouter
             float scale = 0.0f;
             baseRect = imageRect.DrawRect;        // 描画枠矩形
                                                   // まずは拡大が大きいほうを基準に拡大する
-            float larger = (float)baseRect.Width / (float)fitSize.Width;
+            float widthScale = (float)baseRect.Width / (float)fitSize.Width;
             baseRect = imageRect.DrawRect;        // 描画枠矩形
-            float smaller = (float)baseRect.Height / (float)fitSize.Height;
+            float heightScale = (float)baseRect.Height / (float)fitSize.Height;
             if (_fittingMethod == FittingMethod.Crop)
             {
-                scale = Math.Max(larger, smaller);
+                scale = Math.Max(widthScale, heightScale);
             }
             else
             {
-                scale = Math.Min(larger, smaller);
+                scale = Math.Min(widthScale, heightScale);
             }
 
             PointF center = PointF.Empty;
