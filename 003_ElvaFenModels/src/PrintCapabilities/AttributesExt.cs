@@ -12,8 +12,8 @@ namespace ElvaFen.Models.PrintCapabilities
         {
             // The category is the text before the first underscore, e.g. Seal_Square gives Seal
             // and Nup_2 gives Nup; a name without one is used whole.
-            var n = type.ToString().Split('_')[0];
-            return (LayoutCategory)Enum.Parse(typeof(LayoutCategory), n);
+            var categoryName = type.ToString().Split('_')[0];
+            return (LayoutCategory)Enum.Parse(typeof(LayoutCategory), categoryName);
         }
 
         public static System.Drawing.Color ToColor(this BorderColor borderColor)
