@@ -36,9 +36,9 @@ namespace ElvaFen.Droid.Views.Effects
             // The id string must match a field of Resource.Id; an unknown or null id leaves
             // resource null and throws.
             var resource = typeof(Resource.Id).GetField(id);
-            var val = (int)resource.GetRawConstantValue();
+            var resourceId = (int)resource.GetRawConstantValue();
 
-            Control.Id = val;
+            Control.Id = resourceId;
         }
     }
 }
