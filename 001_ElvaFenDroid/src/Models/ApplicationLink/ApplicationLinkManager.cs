@@ -174,10 +174,10 @@ namespace ElvaFen.Droid.Models.ApplicationLink
                 foreach (var img in images)
                 {
                     cancelToken?.ThrowIfCancellationRequested();
-                    var sdDir = new Java.IO.File(img.Path);
+                    var imageFile = new Java.IO.File(img.Path);
                     // The authority string must match the FileProvider declared for the app, or
                     // GetUriForFile throws for every file.
-                    var uriForFile = Android.Support.V4.Content.FileProvider.GetUriForFile(global::Android.App.Application.Context, "SPLProvider", sdDir);
+                    var uriForFile = Android.Support.V4.Content.FileProvider.GetUriForFile(global::Android.App.Application.Context, "SPLProvider", imageFile);
                     fileURIList.Add(uriForFile);
                 }
                 fileURIArray = fileURIList.ToArray();
