@@ -49,7 +49,7 @@ namespace ElvaFen.Droid.Common
             // LollipopMr1(API22)の機能を使用する
             var osVersion = (int)Build.VERSION.SdkInt;
             // Context.GetDrawable needs API 21 or later; the older Resources call is the fallback.
-            if (osVersion >= 22)
+            if (osVersion >= (int)BuildVersionCodes.LollipopMr1)
             {
                 return new LollipopMr1OSUtils();
             }

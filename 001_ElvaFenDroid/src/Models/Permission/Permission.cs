@@ -96,7 +96,7 @@ namespace ElvaFen.Droid.Models.Permission
             {
                 // Below API 23 permissions are granted at install time, so the status stays
                 // Granted.
-                if (23 <= (int)Build.VERSION.SdkInt)
+                if (BuildVersionCodes.M <= Build.VERSION.SdkInt)
                 {
                     if (ContextCompat.CheckSelfPermission(activity, item) != Android.Content.PM.Permission.Granted)
                     {
