@@ -77,14 +77,14 @@ namespace ElvaFen.Droid.Models.Layout
 
             // positions is enumerated here and again in the loop below, so it must yield the same
             // items each time.
-            var matrixSymbols = positions.Select(pos =>
+            var sizeInfos = positions.Select(pos =>
             {
                 var matrix = new Matrix();
                 matrix.SetValues(pos.Matrix.GetArray());
                 return Tuple.Create(Size.Empty, matrix);
             });
 
-            var sampleSize = ImageUtils.CalcNecessarySampleSize(image.Width, image.Height, matrixSymbols, true);
+            var sampleSize = ImageUtils.CalcNecessarySampleSize(image.Width, image.Height, sizeInfos, true);
             using (var paint = new Paint())
             using (var clipRect = new RectF())
             using (var matrix = new Matrix())
