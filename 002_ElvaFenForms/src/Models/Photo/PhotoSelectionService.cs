@@ -95,12 +95,11 @@ namespace ElvaFen.Forms.Models.Photo
         /// </summary>
         public async Task<bool> IsEmptySize(IPhoto photo)
         {
-            IPhoto photo2 = photo;
-            return await Task<bool>.Run(() => 
+            return await Task.Run(() => 
                 {
                     try
                     {
-                        if (photo2.Width <= 0 || photo2.Height <= 0) {
+                        if (photo.Width <= 0 || photo.Height <= 0) {
                             return true;
                         }
                         return false;
@@ -113,23 +112,22 @@ namespace ElvaFen.Forms.Models.Photo
 
         public async Task<CheckResult> Check(IPhoto photo)
         {
-            IPhoto photo2 = photo;
             // I/Oなので、非同期
-            return await Task<CheckResult>.Run(() =>
+            return await Task.Run(() =>
                 {
                     try
                     {
                         // The longer side must be at most MaxPhotoPixels and the shorter side at
                         // least MinPhotoPixels; e.g. 30000x500 and 1000x50 both fail.
-                        if (photo2.Width > photo2.Height) 
+                        if (photo.Width > photo.Height) 
                         {
-                            if (photo2.Height < MinPhotoPixels || photo2.Width > MaxPhotoPixels) {
+                            if (photo.Height < MinPhotoPixels || photo.Width > MaxPhotoPixels) {
                                 return CheckResult.InvalidPhotoError;
                             }
                         }
                         else
                         {
-                            if (photo2.Width < MinPhotoPixels || photo2.Height > MaxPhotoPixels) {
+                            if (photo.Width < MinPhotoPixels || photo.Height > MaxPhotoPixels) {
                                 return CheckResult.InvalidPhotoError;
                             }
                         }
@@ -137,7 +135,7 @@ namespace ElvaFen.Forms.Models.Photo
                         // アスペクトチェック
                         if (this.SelectedLayoutCategory == LayoutCategory.Seal)
                         {
-                            if (photo2.Width > photo2.Height*MaxAspect || photo2.Width*MaxAspect < photo2.Height) {
+                            if (photo.Width > photo.Height*MaxAspect || photo.Width*MaxAspect < photo.Height) {
                                 return CheckResult.InvalidPhotoError;
                             }
                         }
@@ -145,7 +143,7 @@ namespace ElvaFen.Forms.Models.Photo
                         // 枚数チェック
                         if (this.TempSelectedPhotos.Count >= MaxSelectableNum)
                         {
-                            if (this.TempSelectedPhotos.Any(i => i.Id == photo2.Id)) { }
+                            if (this.TempSelectedPhotos.Any(i => i.Id == photo.Id)) { }
                             else
                             {
                                 return CheckResult.MaxNumError;
