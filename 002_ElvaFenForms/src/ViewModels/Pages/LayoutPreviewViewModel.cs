@@ -1867,9 +1867,9 @@ namespace ElvaFen.Forms.ViewModels.Pages
             //元のアスペクト比を求める
             double aspectRate = height / width;
             int pixelFix = 1;
-            // The comparison truncates both sides, so a width of 300.7 against an area of 300
+            // The comparison truncates the width, so a width of 300.7 against an area of 300
             // still counts as filling the width.
-            if ((int)contentAreaWidth == (int)width)
+            if (contentAreaWidth == (int)width)
             {
                 double ratio = height / width;
                 // Height and width are both positive past the guard above, so the else branches

@@ -44,7 +44,7 @@ namespace ElvaFen.Forms.Views.Effects
 
     public static object GetTouchDownCommandParameter(BindableObject view)
     {
-      return (object)view.GetValue(TouchDownCommandParameterProperty);
+      return view.GetValue(TouchDownCommandParameterProperty);
     }
 
     public static void SetTouchDownCommandParameter(BindableObject view,
@@ -77,7 +77,7 @@ namespace ElvaFen.Forms.Views.Effects
 
     public static object GetTouchUpInsideCommandParameter(BindableObject view)
     {
-      return (object)view.GetValue(TouchUpInsideCommandParameterProperty);
+      return view.GetValue(TouchUpInsideCommandParameterProperty);
     }
 
     public static void SetTouchUpInsideCommandParameter(BindableObject view,
@@ -109,7 +109,7 @@ namespace ElvaFen.Forms.Views.Effects
 
     public static object GetTouchUpOutsideCommandParameter(BindableObject view)
     {
-      return (object)view.GetValue(TouchUpOutsideCommandParameterProperty);
+      return view.GetValue(TouchUpOutsideCommandParameterProperty);
     }
 
     public static void SetTouchUpOutsideCommandParameter(BindableObject view,

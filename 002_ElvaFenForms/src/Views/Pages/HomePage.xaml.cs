@@ -222,7 +222,7 @@ namespace ElvaFen.Forms.Views.Pages
 
             // Rounding up leaves a last row for an odd remainder: 5 items in 2 columns need 3
             // rows.
-            int rowCount = (int)Math.Ceiling((double)LayoutCategoryItemsSource.Count / (double)_gridColomn);
+            int rowCount = (int)Math.Ceiling((double)LayoutCategoryItemsSource.Count / _gridColomn);
 
             for (int i = 0; i < rowCount; i++)
             {
