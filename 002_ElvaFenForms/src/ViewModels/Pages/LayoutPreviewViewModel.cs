@@ -1849,7 +1849,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
         {
             // On iOS the shadow size is never recalculated here and keeps whatever value it
             // already has.
-            if (Device.RuntimePlatform == "iOS") return;
+            if (Device.RuntimePlatform == Device.iOS) return;
             // A zero or negative image size clears the shadow instead of dividing by zero in the
             // aspect ratio below.
             if (result.ImageInformation.CurrentHeight <= 0 || result.ImageInformation.CurrentWidth <= 0)

@@ -30,7 +30,7 @@ namespace ElvaFen.Forms.Views.Pages
         {
             base.OnDisappearing();
 
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 // The XAML hides the navigation bar on this page, so on iOS it is turned back on
                 // when leaving and the pages shown afterwards still show a bar.

@@ -142,7 +142,7 @@ namespace ElvaFen.Forms.Views.Pages.Base
 			base.OnAppearing();
             // On iOS, ViewWillAppaer forwards appearing instead, so each platform reaches the view
             // model by only one path.
-            if (Device.RuntimePlatform != "iOS")
+            if (Device.RuntimePlatform != Device.iOS)
             {
                 OnAppearingMessage();
             }
@@ -218,7 +218,7 @@ namespace ElvaFen.Forms.Views.Pages.Base
 
         public void ViewWillAppaer()
         {
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
 			{
 				this.OnAppearingMessage();
 			}
