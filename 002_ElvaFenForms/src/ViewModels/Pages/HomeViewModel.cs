@@ -138,9 +138,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
                     return;
                 }
 
-                // The keys "PageTitle" and "PrintSettings" must match the names
-                // LayoutPreviewViewModel reads from its parameter.
-                var param = new Dictionary<string, object> { { "PageTitle", item.Title }, { "PrintSettings", item.Settings } };
+                var param = new Dictionary<string, object> { { LayoutPreviewViewModel.InitializeParamPageTitle, item.Title }, { LayoutPreviewViewModel.InitializeParamPrintSettings, item.Settings } };
                 var next = NavigationService.Instance.PushAsync<LayoutPreviewViewModel>(param, true);
             }
         }

@@ -97,7 +97,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
         /// Part of each preview image's cache key. Calling Update invalidates previously cached
         /// page images.
         /// </summary>
-        private LayoutKeyGenerator _previewCacheKey = new LayoutKeyGenerator("Preview");
+        private LayoutKeyGenerator _previewCacheKey = new LayoutKeyGenerator(LayoutKeyGenerator.PreviewPrefix);
 
         ObservableCollection<PrintSettingItem> _attributeItems;
         ObservableCollection<PrintSettingItem> _valueItems;
@@ -920,7 +920,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
 
                     IPreference preference = DependencyService.Get<IPreference>();
                     // Defaults to saving history when no preference has been stored.
-                    bool isSaveHistory = preference.GetBool("IsSavePrintHistory", true);
+                    bool isSaveHistory = preference.GetBool(PreferenceKey.IsSavePrintHistory, true);
 
                     PrintHistoryService.Instance.PrintSettingAttributes = this._settings.Attributes;
 

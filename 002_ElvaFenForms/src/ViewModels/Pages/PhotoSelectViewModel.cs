@@ -330,9 +330,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
             //なんかおかしかったらアラートを表す
             if (result == PhotoSelectionService.CheckResult.MaxNumError)
             {
-                // The maximum shown in the alert is fixed at 400 here and is not read from the
-                // service.
-                await NavigationService.Instance.DisplayAlertAsync(string.Format(LocalizeStrings.ms_Max_Count_Photos, 400), LocalizeStrings.gl_OK);
+                await NavigationService.Instance.DisplayAlertAsync(string.Format(LocalizeStrings.ms_Max_Count_Photos, PhotoSelectionService.MaxSelectableNum), LocalizeStrings.gl_OK);
                 return false;
             }
             else if (result == PhotoSelectionService.CheckResult.InvalidPhotoError)

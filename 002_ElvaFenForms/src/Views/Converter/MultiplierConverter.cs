@@ -12,7 +12,7 @@ namespace ElvaFen.Forms.Views.Converter
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			double multi = 1.0;
-			double max = 2147483647.0;
+			double max = int.MaxValue;
 			string[] parameterStrings = (parameter as string)?.Split(',');
 			if (parameterStrings != null && 0 < parameterStrings.Length)
 			{
@@ -25,7 +25,7 @@ namespace ElvaFen.Forms.Views.Converter
 				{
 					if (!double.TryParse(parameterStrings[1], out max))
 					{
-						max = 2147483647;
+						max = int.MaxValue;
 					}
 				}
 			}
@@ -56,7 +56,7 @@ namespace ElvaFen.Forms.Views.Converter
 			double valueR = 0.0;
 			double valueB = 0.0;
 			double multi = 1.0;
-			double max = 2147483647.0;
+			double max = int.MaxValue;
 			// 計算結果表示
 			double cresult = 0.0;
 
@@ -73,7 +73,7 @@ namespace ElvaFen.Forms.Views.Converter
 				{
 					if (!double.TryParse(parameterStrings[5], out max))
 					{
-						max = 2147483647;
+						max = int.MaxValue;
 					}
 				}
 				// 結果の取得
