@@ -271,13 +271,13 @@ namespace ElvaFen.Forms.ViewModels.Pages
                 // same photo toggles the same entry.
                 if (tempSelectedPhotos.Any((i) => { return i.Id == photo.Id; }))
                 {
-                    foreach (var photo2 in tempSelectedPhotos)
+                    foreach (var selectedPhoto in tempSelectedPhotos)
                     {
-                        if (photo2.Id == photo.Id)
+                        if (selectedPhoto.Id == photo.Id)
                         {
                             // Breaking right after Remove avoids continuing to enumerate a
                             // collection that was just changed.
-                            tempSelectedPhotos.Remove(photo2);
+                            tempSelectedPhotos.Remove(selectedPhoto);
                             break;
                         }
                     }
