@@ -239,13 +239,13 @@ namespace ElvaFen.Forms.Models.PrintHistory
                         continue;
                     }
                     
-                    var info2 = new HistoryImage {
+                    var historyImage = new HistoryImage {
                         Id = info.Name,
                         Path = info.FullName,
                         JSONPath = jsonFilePath
                     };
 
-                    imageInfoList.Add(info2);
+                    imageInfoList.Add(historyImage);
                 }
             }
             catch (Exception e)
