@@ -93,7 +93,7 @@ namespace ElvaFen.Forms.Models.PrintHistory
             // 履歴キャッシュ初期化
             _lruCache = new LRUCache<string, HistoryImage>(
                 MaxHistoryNum,
-                new Action<HistoryImage>(this.RemoveCallback));
+                this.RemoveCallback);
         }
 
 
