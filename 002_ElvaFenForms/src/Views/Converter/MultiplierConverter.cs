@@ -58,7 +58,7 @@ namespace ElvaFen.Forms.Views.Converter
 			double multi = 1.0;
 			double max = int.MaxValue;
 			// 計算結果表示
-			double cresult = 0.0;
+			double scaledValue = 0.0;
 
 			string[] parameterStrings = (parameter as string)?.Split(',');
 			if (parameterStrings != null && 4 < parameterStrings.Length)
@@ -68,7 +68,7 @@ namespace ElvaFen.Forms.Views.Converter
 				{
 					multi = 1;
 				}
-				cresult = multi * (double)value;
+				scaledValue = multi * (double)value;
 				if (5 < parameterStrings.Length)
 				{
 					if (!double.TryParse(parameterStrings[5], out max))
@@ -77,25 +77,25 @@ namespace ElvaFen.Forms.Views.Converter
 					}
 				}
 				// 結果の取得
-				if (max < cresult)
-					cresult = max;
+				if (max < scaledValue)
+					scaledValue = max;
 
 				// 値の設定
 				if (!double.TryParse(parameterStrings[0], out valueL))
 				{
-					valueL = cresult;
+					valueL = scaledValue;
 				}
 				if (!double.TryParse(parameterStrings[1], out valueT))
 				{
-					valueT = cresult;
+					valueT = scaledValue;
 				}
 				if (!double.TryParse(parameterStrings[2], out valueR))
 				{
-					valueR = cresult;
+					valueR = scaledValue;
 				}
 				if (!double.TryParse(parameterStrings[3], out valueB))
 				{
-					valueB = cresult;
+					valueB = scaledValue;
 				}
 			}
 			// 結果を作成
