@@ -52,13 +52,13 @@ namespace ElvaFen.Forms.Models.FileAccess
                 return path;
             }
 
-            var num = 1;
+            var suffixNumber = 1;
             var tmpPath = path;
 
             for (; ; )
             {
-                num++;
-                if (num > int.MaxValue)
+                suffixNumber++;
+                if (suffixNumber > int.MaxValue)
                 {
                     tmpPath = null;
                     break;
@@ -69,7 +69,7 @@ namespace ElvaFen.Forms.Models.FileAccess
                 var directory = Path.GetDirectoryName(path);
                 var fileName = Path.GetFileNameWithoutExtension(path);
                 var ext = Path.GetExtension(path);
-                var newFileName = $"{fileName}_{num:D}{ext}";
+                var newFileName = $"{fileName}_{suffixNumber:D}{ext}";
                 if (!string.IsNullOrEmpty(newFileName))
                 {
                     tmpPath = Path.Combine(directory, newFileName);
@@ -287,9 +287,9 @@ namespace ElvaFen.Forms.Models.FileAccess
                 // Deletes the contents first: files directly, then subdirectories recursively. The
                 // directory itself is removed only if isDeleteItSelf is true, and by then it is
                 // empty.
-                foreach (var dir in Directory.EnumerateFiles(dirPath))
+                foreach (var filePath in Directory.EnumerateFiles(dirPath))
                 {
-                    File.Delete(dir);
+                    File.Delete(filePath);
                 }
 
                 foreach (var dir in Directory.EnumerateDirectories(dirPath))
