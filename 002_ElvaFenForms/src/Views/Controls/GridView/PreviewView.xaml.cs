@@ -58,11 +58,11 @@ namespace ElvaFen.Forms.Views.Controls.GridView
                 BindingMode.TwoWay,
                 propertyChanged: (bindable, oldValue, newValue) =>
                 {
-                    var checkMark = (PreviewView)bindable;
+                    var previewView = (PreviewView)bindable;
                     // Assigning through the setter, rather than SetValue alone, updates the check
                     // mark opacities when the value comes from a binding. Setting the same value
                     // again raises no further change, so this does not recurse.
-                    checkMark.Selected = (bool)newValue;
+                    previewView.Selected = (bool)newValue;
                 });
 
         public GridPreviewInfo PreviewSource
@@ -164,9 +164,9 @@ namespace ElvaFen.Forms.Views.Controls.GridView
                 previewView.PreviewCachedImage.Source = null;
 
                 // Recapture
-                var traitTask = new AsyncTaskUtils<ImageSource>();
+                var taskUtils = new AsyncTaskUtils<ImageSource>();
                 var cachedImage = previewView.PreviewCachedImage;
-                var imageStream = await traitTask.RunTaskAsync((token) =>
+                var source = await taskUtils.RunTaskAsync((token) =>
                 {
                     // FromStream does not run this delegate now. The image loader calls it later,
                     // when it loads the source.
@@ -199,7 +199,7 @@ namespace ElvaFen.Forms.Views.Controls.GridView
                     });
                     return imageSource;
                 });
-                cachedImage.Source = imageStream;
+                cachedImage.Source = source;
 
                 // Initialize view
                 if (newValue is GridPreviewInfo gridPreviewInfo && gridPreviewInfo.CheckedStatus != null)
