@@ -26,10 +26,10 @@ namespace ElvaFen.Forms.Models.ApplicationLink
             {
                 // The message is formatted with the app's own name inserted into the localized
                 // text.
-                var buttonIndex = await NavigationService.Instance.DisplayAlertAsync(string.Format(LocalizeStrings.ms_Install_App_CPIS, LocalizeStrings.gl_App_Name), LocalizeStrings.gl_Yes, LocalizeStrings.gl_No);
+                var accepted = await NavigationService.Instance.DisplayAlertAsync(string.Format(LocalizeStrings.ms_Install_App_CPIS, LocalizeStrings.gl_App_Name), LocalizeStrings.gl_Yes, LocalizeStrings.gl_No);
 
                 // A failure to open the store is ignored, and the result is still false.
-                if (buttonIndex)
+                if (accepted)
                 {
                     // go to store.
                     if (!await linkManager.OpenApplicationStore(LinkApplication.CPIS))
