@@ -58,7 +58,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
                 // any album with a non-null Id navigates at once.
                 if (value.Id != null)
                 {
-                    var next = NavigationService.Instance.PushAsync<PhotoSelectViewModel>(_selectedAlbum, true);
+                    NavigationService.Instance.PushAsync<PhotoSelectViewModel>(_selectedAlbum, true);
                 }
             }
         }

@@ -139,7 +139,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
                 }
 
                 var param = new Dictionary<string, object> { { LayoutPreviewViewModel.InitializeParamPageTitle, item.Title }, { LayoutPreviewViewModel.InitializeParamPrintSettings, item.Settings } };
-                var next = NavigationService.Instance.PushAsync<LayoutPreviewViewModel>(param, true);
+                NavigationService.Instance.PushAsync<LayoutPreviewViewModel>(param, true);
             }
         }
 
