@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using System.Linq;
 using System.Windows.Input;
-using System.Windows.Input;
-using Xamarin.Forms;
 
 using ElvaFen.Forms;
 
