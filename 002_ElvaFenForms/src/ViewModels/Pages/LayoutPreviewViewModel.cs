@@ -111,7 +111,7 @@ namespace ElvaFen.Forms.ViewModels.Pages
 
         DelegateCommand _swichTrimming;
         bool _isShuffleLayout;
-        bool _isVisibleTrimming;
+        bool _isEnableTrimming;
         bool _isTrimming;
 
         public ObservableCollection<LayoutPreviewItem> LayoutPreviewItemList
@@ -334,8 +334,8 @@ namespace ElvaFen.Forms.ViewModels.Pages
 
         public bool IsEnableTrimming
         {
-            get => _isVisibleTrimming;
-            set => SetProperty(ref _isVisibleTrimming, value);
+            get => _isEnableTrimming;
+            set => SetProperty(ref _isEnableTrimming, value);
         }
 
         public bool IsTrimming
