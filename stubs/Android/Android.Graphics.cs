@@ -295,7 +295,7 @@ namespace Android.Graphics
 
 namespace Android.Graphics.Pdf
 {
-    // The namespace is imported by 001 (Canvas.cs); a namespace exists only through a type.
+    // The namespace is imported by ElvaFen.Droid (Canvas.cs); a namespace exists only through a type.
     public class PdfDocument : Java.Lang.Object
     {
     }

@@ -2,7 +2,7 @@
 // calls. Runtime permissions: the system dialog's answer comes from the device state (granted unless the state
 // says "deny <permission>", or the manifest does not declare it), and reaches the activity's
 // OnRequestPermissionsResult on the main thread. FileProvider makes content:// URIs from the paths resource its
-// provider class names (001's xml/filepaths). ExifInterface reads the orientation through SkiaSharp.
+// provider class names (ElvaFen.Droid's xml/filepaths). ExifInterface reads the orientation through SkiaSharp.
 using System;
 using System.Collections.Generic;
 using System.IO;

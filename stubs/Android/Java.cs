@@ -100,7 +100,7 @@ namespace Java.Util
 
 namespace Java.Net
 {
-    // The namespace is imported by 001 (ApplicationLinkManager.cs); a namespace exists only through a type.
+    // The namespace is imported by ElvaFen.Droid (ApplicationLinkManager.cs); a namespace exists only through a type.
     public class URI : Java.Lang.Object
     {
     }

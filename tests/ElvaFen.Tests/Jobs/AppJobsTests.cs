@@ -24,7 +24,7 @@ namespace ElvaFen.Tests.Jobs
 {
     /// <summary>
     /// The app's jobs as its users run them: started by the launcher, driven through the pages' buttons, rows and
-    /// gestures, the toolbar through 001's page renderer, alerts answered from the device's queue. Each test has
+    /// gestures, the toolbar through ElvaFen.Droid's page renderer, alerts answered from the device's queue. Each test has
     /// its own device.
     /// </summary>
     [Collection("Device")]
